@@ -1,0 +1,16 @@
+namespace BelsaVia
+{
+  /// <summary>
+  /// Members take 0 upward, so AUTHENTICATED is the default value.
+  /// </summary>
+  public enum CALTALOR_RESULT_ICON
+  {
+    CALTALOR_RESULT_ICON_AUTHENTICATED,
+    CALTALOR_RESULT_ICON_INFO,
+    CALTALOR_RESULT_ICON_WARNING,
+    CALTALOR_RESULT_ICON_ERROR,
+    CALTALOR_RESULT_ICON_OFFLINE,
+    CALTALOR_RESULT_ICON_NONE,
+    CALTALOR_RESULT_ICON_LOGO
+  };
+}
