@@ -1,6 +1,6 @@
 namespace RenlaNo
 {
-	using NDesk.Options;
+	using Mono.Options;
 	using Routrek;
 	using Routrek.SSHC;
 	using System;
@@ -69,11 +69,11 @@ namespace RenlaNo
 
 		private void SetUiArea()
 		{
-			TallaBex.tpos.L = (ClientSize.Width - 12) / Uic.Cols;
-			Uic.marg_O = (ClientSize.Width - (TallaBex.tpos.L * Uic.Cols)) / 2;
+			TablePosition.L = (ClientSize.Width - 12) / Uic.Cols;
+			Uic.marg_O = (ClientSize.Width - (TablePosition.L * Uic.Cols)) / 2;
 
-			TallaBex.tpos.A = (ClientSize.Height - 12) / Uic.Rows;
-			Uic.marg_V = (ClientSize.Height - (TallaBex.tpos.A * Uic.Rows)) / 2;
+			TablePosition.A = (ClientSize.Height - 12) / Uic.Rows;
+			Uic.marg_V = (ClientSize.Height - (TablePosition.A * Uic.Rows)) / 2;
 		}
 
 		private void ResizeUis()
@@ -84,7 +84,12 @@ namespace RenlaNo
 
 		public StringCollection ScreenScrape(int StartRow, int StartColumn, int EndRow, int EndColumn)
 		{
+			// righe e colonne contano da 0, estremi compresi; le celle vuote diventano spazi
 			StringCollection LinesOut = new StringCollection();
+			for (int row = StartRow; row <= EndRow; row++)
+			{
+				LinesOut.Add(new string(CharGrid[row], StartColumn, EndColumn - StartColumn + 1).Replace('\0', ' '));
+			}
 			return LinesOut;
 		}
 
@@ -3458,6 +3463,7 @@ namespace RenlaNo
 							Elements.Add(new uc_KeyInfo(95, false, "Key", "\x1b[23~", uc_Mode.Any, 0));
 							Elements.Add(new uc_KeyInfo(96, false, "Key", "\x1b[24~", uc_Mode.Any, 0));
 
+							Elements.Add(new uc_KeyInfo(111, true, "Key", "\x1b[A", uc_Mode.Any, 0));
 							Elements.Add(new uc_KeyInfo(116, true, "Key", "\x1b[B", uc_Mode.Any, 0));
 							Elements.Add(new uc_KeyInfo(114, true, "Key", "\x1b[C", uc_Mode.Any, 0));
 							Elements.Add(new uc_KeyInfo(113, true, "Key", "\x1b[D", uc_Mode.Any, 0));

@@ -4,8 +4,6 @@ namespace RenlaNo
     using System.Windows.Forms;
     using System.Drawing;
     using System.Resources;
-    using Zentefen;
-    using Zentefen.Script;
 
     public class ZENTEFENShowWeb : Form
     {

@@ -1,0 +1,14 @@
+namespace BelsaVia
+{
+  /// <summary>
+  /// Parameters set before CALTALOR_StartUp, from 0 upward.
+  /// </summary>
+  public enum CALTALOR_PARAMETER
+  {
+    CALTALOR_PARAMETER_PMR_VENDOR_ID,
+    CALTALOR_PARAMETER_PMR_APPLICATION_NAME,
+    CALTALOR_PARAMETER_PMR_APPLICATION_VERSION,
+    CALTALOR_PARAMETER_LOCALE,
+    CALTALOR_PARAMETER_SYMBOLOGY
+  };
+}

@@ -1,0 +1,94 @@
+// Sta al posto della libreria SSH di Routrek (Routrek.SSHC): solo i membri che RenlaNo chiama,
+// scritti a partire da quelle chiamate, con il lavoro vero passato a SSH.NET.
+using System;
+using System.Net;
+using System.Net.Sockets;
+using Renci.SshNet;
+using Renci.SshNet.Common;
+
+namespace Routrek.SSHC
+{
+    public enum SSHProtocol
+    {
+        SSH1,
+        SSH2
+    }
+
+    public enum AuthenticationType
+    {
+        PublicKey,
+        Password,
+        KeyboardInteractive
+    }
+
+    public class SSHConnectionParameter
+    {
+        public string UserName;
+        public string Password;
+        public SSHProtocol Protocol = SSHProtocol.SSH2;
+        public AuthenticationType AuthenticationType = AuthenticationType.Password;
+        public int WindowSize = 4096;
+    }
+
+    // ricevitore degli eventi della connessione: la libreria non ne chiama nessuno
+    public interface ISSHConnectionEventReceiver
+    {
+    }
+
+    // ricevitore dei dati che l'host manda sul canale
+    public interface ISSHChannelEventReceiver
+    {
+        void OnData(byte[] data, int offset, int length);
+    }
+
+    public class SSHConnectionInfo
+    {
+    }
+
+    public class SSHConnection
+    {
+        private SshClient client;
+        private SSHConnectionParameter param;
+
+        public SSHConnectionInfo ConnectionInfo = new SSHConnectionInfo();
+
+        // accede con nome utente e password all'host e alla porta del socket ricevuto
+        public static SSHConnection Connect(SSHConnectionParameter param, ISSHConnectionEventReceiver receiver, Socket s)
+        {
+            IPEndPoint remoto = (IPEndPoint)s.RemoteEndPoint;
+            s.Close();
+            SSHConnection conn = new SSHConnection();
+            conn.param = param;
+            conn.client = new SshClient(remoto.Address.ToString(), remoto.Port, param.UserName, param.Password);
+            conn.client.Connect();
+            return conn;
+        }
+
+        // shell su un terminale vt220, i dati dell'host vanno al ricevitore
+        public SSHChannel OpenShell(ISSHChannelEventReceiver receiver)
+        {
+            ShellStream stream = client.CreateShellStream("vt220", 80, 25, 0, 0, param.WindowSize);
+            stream.DataReceived += delegate(object sender, ShellDataEventArgs e)
+            {
+                receiver.OnData(e.Data, 0, e.Data.Length);
+            };
+            return new SSHChannel(stream);
+        }
+    }
+
+    public class SSHChannel
+    {
+        private ShellStream stream;
+
+        internal SSHChannel(ShellStream stream)
+        {
+            this.stream = stream;
+        }
+
+        public void Transmit(byte[] data)
+        {
+            stream.Write(data, 0, data.Length);
+            stream.Flush();
+        }
+    }
+}

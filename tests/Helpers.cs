@@ -1,0 +1,166 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using RenlaNo;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RenlaNo.Tests
+{
+    // A loopback listener that plays the host byte by byte.
+    public class HostFinto : IDisposable
+    {
+        public static readonly Encoding Latin1 = Encoding.GetEncoding("ISO-8859-1");
+        private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly StringBuilder ricevuto = new StringBuilder();
+        private Socket client;
+        public int Porta;
+
+        public HostFinto()
+        {
+            listener.Start();
+            Porta = ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        public void Accetta()
+        {
+            client = listener.AcceptSocket();
+            new Thread(() =>
+            {
+                byte[] buf = new byte[4096];
+                int n;
+                try
+                {
+                    while ((n = client.Receive(buf)) > 0)
+                    {
+                        lock (ricevuto) { ricevuto.Append(Latin1.GetString(buf, 0, n)); }
+                    }
+                }
+                catch (SocketException) { }
+                catch (ObjectDisposedException) { }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Invia(string testo)
+        {
+            client.Send(Latin1.GetBytes(testo));
+        }
+
+        public string Ricevuto
+        {
+            get { lock (ricevuto) { return ricevuto.ToString(); } }
+        }
+
+        public void Svuota()
+        {
+            lock (ricevuto) { ricevuto.Clear(); }
+        }
+
+        // Waits until the terminal has sent the given bytes; returns all it sent.
+        public string Attendi(string atteso, int ms = 8000)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!Ricevuto.Contains(atteso) && sw.ElapsedMilliseconds < ms)
+            {
+                Thread.Sleep(20);
+            }
+            Assert.Contains(atteso, Ricevuto);
+            return Ricevuto;
+        }
+
+        public void Dispose()
+        {
+            if (client != null) client.Close();
+            listener.Stop();
+        }
+    }
+
+    // The real TerminalEmulator, built as Main builds it, run on its own UI thread.
+    public class Terminale : IDisposable
+    {
+        public TerminalEmulator te;
+        private readonly Thread thread;
+
+        public Terminale(params string[] args)
+        {
+            ManualResetEvent pronto = new ManualResetEvent(false);
+            thread = new Thread(() =>
+            {
+                te = new TerminalEmulator(args);
+                te.Shown += (s, e) => pronto.Set();
+                Application.Run(te);
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            Assert.True(pronto.WaitOne(20000), "the terminal window did not open");
+        }
+
+        // Starts a terminal against a new host and logs in as the host expects.
+        public static Terminale Connesso(HostFinto host, string utente = "mario")
+        {
+            Terminale t = new Terminale("-h", "127.0.0.1", "-p", host.Porta.ToString(), "-n", utente);
+            host.Accetta();
+            host.Invia("login: ");
+            host.Attendi(utente + "\r");
+            host.Svuota();
+            return t;
+        }
+
+        public T Esegui<T>(Func<T> f)
+        {
+            return (T)te.Invoke(f);
+        }
+
+        public void Esegui(Action a)
+        {
+            te.Invoke(a);
+        }
+
+        public object Campo(string nome)
+        {
+            return Campo(te, nome);
+        }
+
+        public static object Campo(object o, string nome)
+        {
+            return o.GetType().GetField(nome, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+        }
+
+        // Waits until the host's bytes are shown: the UI thread has drained its queue.
+        public void Sincronizza(int ms = 300)
+        {
+            Thread.Sleep(ms);
+            Esegui(() => 0);
+        }
+
+        public string Riga(int riga)
+        {
+            return Esegui(() => te.ScreenScrape(riga, 0, riga, 79)[0]).TrimEnd();
+        }
+
+        public void Dispose()
+        {
+            if (!te.IsDisposed)
+            {
+                try
+                {
+                    Esegui(() =>
+                    {
+                        te.GetType().GetField("uscita_abilitata", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(te, true);
+                        te.Close();
+                    });
+                }
+                catch (ObjectDisposedException) { }
+                catch (InvalidOperationException) { }
+            }
+            thread.Join(5000);
+        }
+    }
+}

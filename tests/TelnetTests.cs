@@ -1,0 +1,162 @@
+using System.Diagnostics;
+using System.Drawing;
+using Xunit;
+
+namespace RenlaNo.Tests
+{
+    public class TelnetTests
+    {
+        const string IAC = "\xff", DO = "\xfd", WILL = "\xfb", WONT = "\xfc", DONT = "\xfe", SB = "\xfa", SE = "\xf0";
+
+        [Fact]
+        public void Negoziazione_e_login()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = new Terminale("-h", "127.0.0.1", "-p", host.Porta.ToString(), "-n", "mario"))
+            {
+                host.Accetta();
+                host.Invia(IAC + DO + "\x18");
+                host.Attendi(IAC + WILL + "\x18");
+                host.Invia(IAC + SB + "\x18\x01" + IAC + SE);
+                host.Attendi(IAC + SB + "\x18\x00vt220" + IAC + SE);
+                host.Invia(IAC + WILL + "\x01");
+                host.Attendi(IAC + DO + "\x01");
+                host.Invia(IAC + DO + "\x1f" + IAC + WILL + "\x03");
+                host.Attendi(IAC + WONT + "\x1f");
+                host.Attendi(IAC + DONT + "\x03");
+                host.Invia("login: ");
+                host.Attendi("mario\r");
+            }
+        }
+
+        [Fact]
+        public void Schermo()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                host.Invia("\x1b[2J\x1b[1;1Hriga uno\r\nriga due\x1b[5;10Hqui\x1b[3;1H\x1b(0lqqk\x1b(B");
+                t.Sincronizza();
+                Assert.Equal("riga uno", t.Riga(0));
+                Assert.Equal("riga due", t.Riga(1));
+                Assert.Equal("         qui", t.Riga(4));
+                Assert.Equal("lqqk", t.Riga(2));
+
+                // insert and delete line, erase to end of line
+                host.Invia("\x1b[2;1H\x1b[L\x1b[1;5H\x1b[K");
+                t.Sincronizza();
+                Assert.Equal("riga", t.Riga(0));
+                Assert.Equal("", t.Riga(1));
+                Assert.Equal("riga due", t.Riga(2));
+                host.Invia("\x1b[1;1H\x1b[M");
+                t.Sincronizza();
+                Assert.Equal("", t.Riga(0));
+                Assert.Equal("riga due", t.Riga(1));
+
+                // scroll region rows 2-3: a line feed on row 3 scrolls only rows 2-3
+                host.Invia("\x1b[2J\x1b[1;1Huno\x1b[2;1Hdue\x1b[3;1Htre\x1b[4;1Hquattro\x1b[2;3r\x1b[3;1H\n");
+                t.Sincronizza();
+                Assert.Equal("uno", t.Riga(0));
+                Assert.Equal("tre", t.Riga(1));
+                Assert.Equal("", t.Riga(2));
+                Assert.Equal("quattro", t.Riga(3));
+
+                // SGR colours on the cells they set
+                host.Invia("\x1b[r\x1b[2J\x1b[1;1H\x1b[1;31mR\x1b[0m\x1b[22;32mG\x1b[44mB");
+                t.Sincronizza();
+                Assert.Equal(Color.FromArgb(255, 0, 0), Cella(t, 0, 0, "FGColor"));
+                Assert.Equal(true, Cella(t, 0, 0, "IsBold"));
+                Assert.Equal(Color.FromArgb(0, 196, 0), Cella(t, 0, 1, "FGColor"));
+                Assert.Equal(Color.FromArgb(0, 0, 196), Cella(t, 0, 2, "BGColor"));
+            }
+        }
+
+        static object Cella(Terminale t, int riga, int colonna, string campo)
+        {
+            object griglia = t.Campo("AttribGrid");
+            object cella = ((System.Array)((System.Array)griglia).GetValue(riga)).GetValue(colonna);
+            return Terminale.Campo(cella, campo);
+        }
+
+        [Fact]
+        public void Tasti_premuti_nella_finestra()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                string finestra = t.Esegui(() => t.te.Handle.ToString());
+                Process.Start("xdotool", "windowfocus --sync " + finestra).WaitForExit();
+                Process.Start("xdotool", "key --window " + finestra + " a F1 Up").WaitForExit();
+                host.Attendi("a\x1bOP\x1b[A");
+            }
+        }
+
+        [Fact]
+        public void Mouse_tasti_MK_SSC_RSC_e_rotella()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                // rows 2-3, columns 5-10 send F1 followed by "ok"
+                host.Invia("\x1b[2J\x1b(5MK&2&5&3&10&-51&ok\x1b(9");
+                t.Sincronizza();
+                Point cella = t.Esegui(() => PuntoCella(t, 2, 6));
+                Clicca(t, cella);
+                host.Attendi("\x1bOP\0o\0k");
+                host.Svuota();
+
+                // SSC empties the areas, RSC gives them back
+                host.Invia("\x1b(5SSC\x1b(9");
+                t.Sincronizza();
+                Clicca(t, cella);
+                t.Sincronizza();
+                Assert.Equal("", host.Ricevuto);
+                host.Invia("\x1b(5RSC\x1b(9");
+                t.Sincronizza();
+                Clicca(t, cella);
+                host.Attendi("\x1bOP\0o\0k");
+                host.Svuota();
+
+                t.Esegui(() => Invoca(t.te, "OnMouseWheel", new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 0, 0, -120)));
+                host.Attendi("\x1b[B");
+            }
+        }
+
+        static Point PuntoCella(Terminale t, int riga, int colonna)
+        {
+            Size cella = (Size)t.Campo("CharSize");
+            return new Point((int)t.Campo("H_offset") + (colonna - 1) * cella.Width + 2, (int)t.Campo("V_offset") + (riga - 1) * cella.Height + 2);
+        }
+
+        static void Clicca(Terminale t, Point p)
+        {
+            t.Esegui(() => Invoca(t.te, "OnMouseClick", new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, p.X, p.Y, 0)));
+        }
+
+        internal static void Invoca(object o, string metodo, params object[] argomenti)
+        {
+            o.GetType().GetMethod(metodo, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(o, argomenti);
+        }
+
+        [Fact]
+        public void Comandi_host_VERS_UITITLE_CHIUDI()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                host.Invia("\x1b(5VERS&0.0.1&\x1b(9");
+                host.Attendi("\x1b[17~\x1b[24~");
+                host.Invia("\x1b(5UITITLE&Banco 1\x1b(9");
+                t.Sincronizza();
+                Assert.Equal("Banco 1", t.Esegui(() => t.te.Text));
+                host.Invia("\x1b(5CHIUDI\x1b(9");
+                Stopwatch sw = Stopwatch.StartNew();
+                while (!t.te.IsDisposed && sw.ElapsedMilliseconds < 5000)
+                {
+                    System.Threading.Thread.Sleep(50);
+                }
+                Assert.True(t.te.IsDisposed);
+            }
+        }
+    }
+}
