@@ -81,6 +81,48 @@ namespace RenlaNo.Tests
         }
     }
 
+    public static class Dialoghi
+    {
+        // Waits until a form of type T is open and runs azione on its UI thread.
+        public static T Attendi<T>(Action<T> azione) where T : Form
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            T form = null;
+            while (form == null && sw.ElapsedMilliseconds < 20000)
+            {
+                Thread.Sleep(50);
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (f is T && f.Visible) form = (T)f;
+                }
+            }
+            Assert.NotNull(form);
+            form.Invoke(new Action(() => azione(form)));
+            return form;
+        }
+
+        // Shows the form as a modal dialog on its own UI thread, runs azione on it and waits for it to close.
+        public static DialogResult Mostra(Func<Form> crea, Action<Form> azione)
+        {
+            DialogResult risultato = DialogResult.None;
+            Form form = null;
+            ManualResetEvent aperto = new ManualResetEvent(false);
+            Thread thread = new Thread(() =>
+            {
+                form = crea();
+                form.Shown += (s, e) => aperto.Set();
+                risultato = form.ShowDialog();
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            Assert.True(aperto.WaitOne(20000), "the dialog did not open");
+            form.Invoke(new Action(() => azione(form)));
+            Assert.True(thread.Join(10000), "the dialog did not close");
+            return risultato;
+        }
+    }
+
     // The real TerminalEmulator, built as Main builds it, run on its own UI thread.
     public class Terminale : IDisposable
     {

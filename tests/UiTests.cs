@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using TallaBex;
+using Xunit;
+
+namespace RenlaNo.Tests
+{
+    public class UiTests
+    {
+        const string BOX1 = "UI&2&2&3&30&0000&16777215&255&Vendita \x86 banco&1&16777215&4&Cassa&0&\r|X&0";
+        const string BOX2 = "UI&10&2&3&60&2020&32768&13434828&Tachipirina&7&0&4&Prezzo&8&P&0";
+
+        static void Comando(HostFinto host, string comando)
+        {
+            host.Invia("\x1b(5" + comando + "\x1b(9");
+        }
+
+        static Ui_container Uic(Terminale t)
+        {
+            return (Ui_container)t.Campo("Uic");
+        }
+
+        static List<Ui> Box(Terminale t)
+        {
+            return (List<Ui>)Terminale.Campo(Uic(t), "lista");
+        }
+
+        static string[] Righe(Terminale t)
+        {
+            return t.Esegui(() => Uic(t).Testo()).TrimEnd().Split('\n');
+        }
+
+        // the centre of a box, once the window has drawn it
+        static Point Centro(Terminale t, int indice)
+        {
+            t.Esegui(() => t.te.Refresh());
+            Rectangle r = t.Esegui(() => Box(t)[indice].Tbox);
+            return new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
+        }
+
+        [Fact]
+        public void Box_creati_aggiornati_e_cancellati()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                Comando(host, "UION&25&80");
+                Comando(host, BOX1);
+                Comando(host, BOX2);
+                t.Sincronizza();
+                Assert.True(Uic(t).active);
+                Assert.Equal(2, Box(t).Count);
+                Assert.Equal("Vendita & banco", Box(t)[0].testo);
+                Assert.Equal(Color.FromArgb(0, 0, 255), Box(t)[0].colore_sfondo_sav);
+                Assert.Equal(allineamento.CENTER, Box(t)[0].all_testo);
+                Assert.Equal(stili_testo.STYLE_BIG_REGULAR, Box(t)[1].stile_testo);
+                Assert.Equal(2, Box(t)[1].lower_padding);
+                Assert.Equal(2, Box(t)[1].upper_padding);
+
+                // same row and column: updated in place
+                Comando(host, BOX1.Replace("Vendita \x86 banco", "Reso"));
+                t.Sincronizza();
+                Assert.Equal(2, Box(t).Count);
+                Assert.Equal("Reso", Box(t)[0].testo);
+
+                // UICLLS clears the boxes of rows 5-12, UICLS all of them and colours the window
+                Comando(host, "UICLLS&5&12");
+                t.Sincronizza();
+                Assert.Single(Box(t));
+                Comando(host, "UICLS&3355443");
+                t.Sincronizza();
+                Assert.Empty(Box(t));
+                Assert.Equal(Color.FromArgb(51, 51, 51).ToArgb(), t.Esegui(() => t.te.BackColor).ToArgb());
+
+                Comando(host, "UIOFF");
+                t.Sincronizza();
+                Assert.False(Uic(t).active);
+            }
+        }
+
+        [Fact]
+        public void Testo_rifa_gli_stessi_box()
+        {
+            string[] righe;
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                Comando(host, "UION&25&80");
+                Comando(host, BOX1);
+                Comando(host, BOX2);
+                t.Sincronizza();
+                righe = Righe(t);
+                Assert.Equal(2, righe.Length);
+                Assert.Equal("UI&2&2&3&30&0000&16777215&255&Vendita \x86 banco&1&16777215&4&Cassa&0&&0", righe[0].TrimEnd('\r'));
+
+                Comando(host, "UICLS&0");
+                foreach (string riga in righe)
+                {
+                    Comando(host, riga.TrimEnd('\r'));
+                }
+                t.Sincronizza();
+                Assert.Equal(righe, Righe(t));
+            }
+        }
+
+        [Fact]
+        public void Click_nel_box_manda_il_suo_tasto()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                Comando(host, "UION&25&80");
+                Comando(host, BOX1);
+                t.Sincronizza();
+                Point dentro = Centro(t, 0);
+                t.Esegui(() => TelnetTests.Invoca(t.te, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, dentro.X, dentro.Y, 0)));
+                host.Attendi("\r");
+                Assert.Equal(2, Box(t)[0].clicked);
+                Assert.Equal("X", t.Esegui(() => Uic(t).UiRetClick(dentro, MouseButtons.Right, true)));
+                Assert.Null(t.Esegui(() => Uic(t).UiRetClick(new Point(dentro.X, dentro.Y + 300), MouseButtons.Left, true)));
+                Assert.True(t.Esegui(() => Uic(t).UiCliccabile(dentro)));
+            }
+        }
+
+        [Fact]
+        public void Schermate_sovrapposte_UISSC_UIRSC()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                Comando(host, "UION&25&80");
+                Comando(host, BOX1);
+                Comando(host, "UISSC");
+                Comando(host, BOX1.Replace("Vendita \x86 banco", "Sopra").Replace("\r|X", "S"));
+                t.Sincronizza();
+                Assert.Equal(2, Box(t).Count);
+                Assert.True(Box(t)[0].alfa < 255);
+                Assert.Equal(255, Box(t)[1].alfa);
+                t.Esegui(() => t.te.Refresh());
+                Assert.Equal(Color.FromArgb(255, 48, 48, 48), Box(t)[0].colore_sfondo);
+                // a click goes to the box of the screen on top
+                Point centro = Centro(t, 1);
+                Assert.Equal("S", t.Esegui(() => Uic(t).UiRetClick(centro, MouseButtons.Left, false)));
+
+                Comando(host, "UIRSC");
+                t.Sincronizza();
+                Assert.Single(Box(t));
+                Assert.Equal(255, Box(t)[0].alfa);
+                Assert.Equal("\r", t.Esegui(() => Uic(t).UiRetClick(centro, MouseButtons.Left, false)));
+            }
+        }
+    }
+}
