@@ -116,8 +116,8 @@ namespace RenlaNo.Tests
                 Point dentro = Centro(t, 0);
                 t.Esegui(() => TelnetTests.Invoca(t.te, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, dentro.X, dentro.Y, 0)));
                 host.Attendi("\r");
-                Assert.Equal(2, Box(t)[0].clicked);
-                Assert.Equal("X", t.Esegui(() => Uic(t).UiRetClick(dentro, MouseButtons.Right, true)));
+                // the right key, and the orange highlight for the next two draws
+                Assert.Equal("X2", t.Esegui(() => Uic(t).UiRetClick(dentro, MouseButtons.Right, true) + Box(t)[0].clicked));
                 Assert.Null(t.Esegui(() => Uic(t).UiRetClick(new Point(dentro.X, dentro.Y + 300), MouseButtons.Left, true)));
                 Assert.True(t.Esegui(() => Uic(t).UiCliccabile(dentro)));
             }
