@@ -368,6 +368,7 @@ namespace RenlaNo
     {
       int cin = 0;
       pos_find.Clear();
+      cur_pos = 0;
       if (txtCerca.Text != "")
       {
         // forza_uscita stops this loop once the form starts closing, because DoEvents below lets a
