@@ -26,6 +26,18 @@ namespace RenlaNo.Tests
             Assert.Contains(atteso, Schermo(t));
         }
 
+        static bool Risponde(int porta)
+        {
+            try
+            {
+                using (TcpClient c = new TcpClient("127.0.0.1", porta)) { return true; }
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
         [Fact]
         public void Sessione_SSH2_con_password()
         {
@@ -37,7 +49,11 @@ namespace RenlaNo.Tests
             {
                 try
                 {
-                    Thread.Sleep(1000);
+                    Stopwatch sw = Stopwatch.StartNew();
+                    while (!Risponde(porta) && sw.ElapsedMilliseconds < 10000)
+                    {
+                        Thread.Sleep(100);
+                    }
                     using (Terminale t = new Terminale("-h", "127.0.0.1", "-p", porta.ToString(), "-n", "renlano", "-q", "renlano-prova", "-c", "ssh"))
                     {
                         AttendiSchermo(t, "$ ");

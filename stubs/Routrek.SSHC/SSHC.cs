@@ -3,8 +3,8 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using Renci.SshNet;
-using Renci.SshNet.Common;
 
 namespace Routrek.SSHC
 {
@@ -64,14 +64,25 @@ namespace Routrek.SSHC
             return conn;
         }
 
-        // shell su un terminale vt220, i dati dell'host vanno al ricevitore
+        // shell su un terminale vt220; un thread passa al ricevitore, in ordine, quello che l'host manda
         public SSHChannel OpenShell(ISSHChannelEventReceiver receiver)
         {
             ShellStream stream = client.CreateShellStream("vt220", 80, 25, 0, 0, param.WindowSize);
-            stream.DataReceived += delegate(object sender, ShellDataEventArgs e)
+            AutoResetEvent arrivati = new AutoResetEvent(true);
+            stream.DataReceived += delegate { arrivati.Set(); };
+            new Thread(() =>
             {
-                receiver.OnData(e.Data, 0, e.Data.Length);
-            };
+                byte[] buffer = new byte[param.WindowSize];
+                while (client.IsConnected)
+                {
+                    arrivati.WaitOne(1000);
+                    int n;
+                    while ((n = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        receiver.OnData(buffer, 0, n);
+                    }
+                }
+            }) { IsBackground = true }.Start();
             return new SSHChannel(stream);
         }
     }
