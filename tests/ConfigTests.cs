@@ -81,5 +81,36 @@ namespace RenlaNo.Tests
                 }
             }
         }
+    
+        [Fact]
+        public void Connessione_fallita_riapre_il_dialogo()
+        {
+            using (HostFinto host = new HostFinto())
+            {
+                Config cfg = new Config();
+                cfg.Hostname = "server.sbagliato";
+                cfg.Username = "banco4";
+                cfg.Save();
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    Dialoghi.Attendi<Form>(m => Dialoghi.Pulsante(m, "No").PerformClick(), m => m.Text == "Errore di connessione");
+                    Dialoghi.Attendi<ZENTEFENConfigura>(c =>
+                    {
+                        c.txtHost.Text = "127.0.0.1";
+                        c.numPorta.Value = host.Porta;
+                        c.btnSalva.PerformClick();
+                    });
+                });
+                using (Terminale t = new Terminale())
+                {
+                    host.Accetta();
+                    host.Invia("login: ");
+                    host.Attendi("banco4\r");
+                    host.Invia("\r\nuna volta");
+                    t.Sincronizza();
+                    Assert.Equal("una volta", t.Riga(1));
+                }
+            }
+        }
     }
 }

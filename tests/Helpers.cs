@@ -84,7 +84,7 @@ namespace RenlaNo.Tests
     public static class Dialoghi
     {
         // Waits until a form of type T is open and runs azione on its UI thread.
-        public static T Attendi<T>(Action<T> azione) where T : Form
+        public static T Attendi<T>(Action<T> azione, Func<T, bool> quale = null) where T : Form
         {
             Stopwatch sw = Stopwatch.StartNew();
             T form = null;
@@ -93,12 +93,24 @@ namespace RenlaNo.Tests
                 Thread.Sleep(50);
                 foreach (Form f in Application.OpenForms)
                 {
-                    if (f is T && f.Visible) form = (T)f;
+                    if (f is T && f.Visible && (quale == null || quale((T)f))) form = (T)f;
                 }
             }
             Assert.NotNull(form);
             form.Invoke(new Action(() => azione(form)));
             return form;
+        }
+
+        // The button of a form, such as a message box, by its text.
+        public static Button Pulsante(Control c, string testo)
+        {
+            foreach (Control figlio in c.Controls)
+            {
+                if (figlio is Button && figlio.Text.Replace("&", "") == testo) return (Button)figlio;
+                Button b = Pulsante(figlio, testo);
+                if (b != null) return b;
+            }
+            return null;
         }
 
         // Shows the form as a modal dialog on its own UI thread, runs azione on it and waits for it to close.

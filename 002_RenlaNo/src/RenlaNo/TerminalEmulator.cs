@@ -2742,6 +2742,12 @@ namespace RenlaNo
 		{
 			Logger.Log("Dopo initialize");
 
+			Parser.ParserEvent += CommandRouter;
+			Keyboard.KeyboardEvent += DispatchMessage;
+			NvtParser.NvtParserEvent += TelnetInterpreter;
+			RefreshEvent += ShowBuffer;
+			RxdTextEvent += NvtParser.ParseString;
+
 			while (true) /*Questo while serve a tentare n tentativi la connessione se fallisce*/
 			{
 				if (Args.Length > 1)
@@ -2811,12 +2817,6 @@ namespace RenlaNo
 				CharAttribs.GL = G0;
 				CharAttribs.GR = G2;
 				CharAttribs.GS = null;
-
-				Parser.ParserEvent += CommandRouter;
-				Keyboard.KeyboardEvent += DispatchMessage;
-				NvtParser.NvtParserEvent += TelnetInterpreter;
-				RefreshEvent += ShowBuffer;
-				RxdTextEvent += NvtParser.ParseString;
 
 				Logger.Log("Finito configurazione inizio la connessione");
 				try
