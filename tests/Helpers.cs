@@ -177,6 +177,13 @@ namespace RenlaNo.Tests
             te.Invoke(a);
         }
 
+        // Real key events: xdotool types them into the focused window.
+        public void Tasti(string tasti)
+        {
+            Process.Start("xdotool", "windowfocus --sync " + Esegui(() => te.Handle.ToString())).WaitForExit();
+            Process.Start("xdotool", "key " + tasti).WaitForExit();
+        }
+
         public object Campo(string nome)
         {
             return Campo(te, nome);

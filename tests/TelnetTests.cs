@@ -84,9 +84,7 @@ namespace RenlaNo.Tests
             using (HostFinto host = new HostFinto())
             using (Terminale t = Terminale.Connesso(host))
             {
-                string finestra = t.Esegui(() => t.te.Handle.ToString());
-                Process.Start("xdotool", "windowfocus --sync " + finestra).WaitForExit();
-                Process.Start("xdotool", "key --window " + finestra + " a F1 Up").WaitForExit();
+                t.Tasti("a F1 Up");
                 host.Attendi("a\x1bOP\x1b[A");
             }
         }

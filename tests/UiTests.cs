@@ -150,5 +150,51 @@ namespace RenlaNo.Tests
                 Assert.Equal("\r", t.Esegui(() => Uic(t).UiRetClick(centro, MouseButtons.Left, false)));
             }
         }
+    
+        [Fact]
+        public void Alt_S_salva_i_box_e_tiene_il_vecchio_file()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "renlano-" + System.Guid.NewGuid().ToString("N") + ".ui");
+            System.IO.File.WriteAllText(file, "vecchio");
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                Comando(host, "UION&25&80");
+                Comando(host, BOX1);
+                Comando(host, BOX2);
+                t.Sincronizza();
+                t.Tasti("alt+s");
+                Dialoghi.Attendi<Form>(d =>
+                {
+                    foreach (Control c in d.Controls)
+                    {
+                        if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) c.Text = file;
+                    }
+                    // the overwrite prompt is modal: the click must not hold this call
+                    d.BeginInvoke(new System.Action(() => Dialoghi.Pulsante(d, "Save").PerformClick()));
+                }, d => d.Text == "Save As");
+                Dialoghi.Attendi<Form>(m => Dialoghi.Pulsante(m, "OK").PerformClick(), m => m.Text == "Save");
+                t.Sincronizza();
+                Assert.Equal("vecchio", System.IO.File.ReadAllText(file + ".bak"));
+                Assert.Equal(Righe(t), System.IO.File.ReadAllText(file).TrimEnd().Split('\n'));
+            }
+        }
+
+        [Fact]
+        public void Alt_C_configura_e_Alt_F12_schermo_intero()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                t.Tasti("alt+F12");
+                t.Sincronizza();
+                Assert.Equal(FormBorderStyle.None, t.Esegui(() => t.te.FormBorderStyle));
+                t.Tasti("alt+F12");
+                t.Sincronizza();
+                Assert.Equal(FormBorderStyle.Sizable, t.Esegui(() => t.te.FormBorderStyle));
+                t.Tasti("alt+c");
+                Dialoghi.Attendi<ZENTEFENConfigura>(c => c.btnAnnulla.PerformClick());
+            }
+        }
     }
 }

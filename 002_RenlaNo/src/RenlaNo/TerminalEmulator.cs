@@ -3233,7 +3233,11 @@ namespace RenlaNo
 							string Output = KeyMap.Find(TmpScanCode, Convert.ToBoolean(ExtendFlag & 0x1), Modifier, Parent.Modes.Flags, ScanCode);
 							if (AltIsDown)
 							{
-								if (TmpScanCode == 28) // F12: fullscreen
+								if (Mono.IsRunningOnLinux())
+								{
+									TmpScanCode = (byte)(TmpScanCode - 8); // su X il codice del tasto e' lo scan code PC piu' 8
+								}
+								if (TmpScanCode == 88) // F12: fullscreen
 								{
 									if (Parent.FormBorderStyle == FormBorderStyle.None)
 									{
