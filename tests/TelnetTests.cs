@@ -71,6 +71,36 @@ namespace RenlaNo.Tests
             }
         }
 
+        [Fact]
+        public void Tabulazioni_cursore_salvato_answerback_XON_XOFF_e_ridimensionamento()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                host.Invia("\x1b[2J\x1b[1;1Ha\tb\x1b[3;5H\u001b7\x1b[10;10HX\u001b8Y\x1b[5;7mZ");
+                t.Sincronizza();
+                Assert.Equal("a       b", t.Riga(0));
+                Assert.Equal("    YZ", t.Riga(2));
+                Assert.Equal(true, Cella(t, 2, 5, "IsBlinking"));
+                Assert.Equal(true, Cella(t, 2, 5, "IsInverse"));
+
+                host.Invia("\x05");
+                host.Attendi("vt220");
+                host.Svuota();
+                host.Invia("\x13");
+                t.Sincronizza();
+                t.te.DispatchMessage(t.te, "abc");
+                t.Sincronizza();
+                Assert.Equal("", host.Ricevuto);
+                host.Invia("\x11");
+                host.Attendi("abc");
+
+                float prima = t.Esegui(() => t.te.TypeSize);
+                t.Esegui(() => t.te.ClientSize = new Size(t.te.ClientSize.Width * 3 / 2, t.te.ClientSize.Height * 3 / 2));
+                Assert.True(t.Esegui(() => t.te.TypeSize) > prima);
+            }
+        }
+
         static object Cella(Terminale t, int riga, int colonna, string campo)
         {
             object griglia = t.Campo("AttribGrid");
@@ -117,6 +147,17 @@ namespace RenlaNo.Tests
 
                 t.Esegui(() => Invoca(t.te, "OnMouseWheel", new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 0, 0, -120)));
                 host.Attendi("\x1b[B");
+                host.Svuota();
+
+                // a white cell sends Enter, the middle button pastes
+                host.Invia("\x1b[7;1H\x1b[47m  \x1b[0m");
+                t.Sincronizza();
+                Clicca(t, t.Esegui(() => PuntoCella(t, 7, 2)));
+                host.Attendi("\r");
+                host.Svuota();
+                t.Esegui(() => System.Windows.Forms.Clipboard.SetText("incolla"));
+                t.Esegui(() => Invoca(t.te, "OnMouseClick", new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Middle, 1, 5, 5, 0)));
+                host.Attendi("incolla");
             }
         }
 
@@ -154,6 +195,56 @@ namespace RenlaNo.Tests
                     System.Threading.Thread.Sleep(50);
                 }
                 Assert.True(t.te.IsDisposed);
+            }
+        }
+    
+        [Fact]
+        public void Errore_non_gestito_manda_il_rapporto_avvisa_e_chiude()
+        {
+            // the proxy setting points the error address at a listener on this machine
+            System.Net.IWebProxy proxy = System.Net.WebRequest.DefaultWebProxy;
+            System.Net.Sockets.TcpListener ascolto = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            ascolto.Start();
+            System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + ((System.Net.IPEndPoint)ascolto.LocalEndpoint).Port);
+            try
+            {
+                using (HostFinto host = new HostFinto())
+                using (Terminale t = Terminale.Connesso(host))
+                {
+                    host.Invia("\x1b(5HOSTNAME&F0042\x1b(9");
+                    t.Sincronizza();
+                    t.te.BeginInvoke(new System.Action(() => typeof(TerminalEmulator).GetMethod("Application_ThreadException", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                        .Invoke(null, new object[] { null, new System.Threading.ThreadExceptionEventArgs(new System.InvalidOperationException("guasto di prova")) })));
+                    string richiesta = "";
+                    using (System.Net.Sockets.Socket s = ascolto.AcceptSocket())
+                    {
+                        s.ReceiveTimeout = 10000;
+                        byte[] buf = new byte[65536];
+                        Stopwatch sw = Stopwatch.StartNew();
+                        while (!richiesta.Contains("codice_farmacia") && sw.ElapsedMilliseconds < 10000)
+                        {
+                            richiesta += System.Text.Encoding.ASCII.GetString(buf, 0, s.Receive(buf));
+                        }
+                        s.Send(System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
+                    }
+                    Assert.StartsWith("POST http://errors.example/error", richiesta);
+                    Assert.Contains("program=RenlaNoinal", richiesta);
+                    Assert.Contains("Exception.Message=guasto+di+prova", richiesta);
+                    Assert.Contains("codice_farmacia=F0042", richiesta);
+
+                    Dialoghi.Attendi<System.Windows.Forms.Form>(m => Dialoghi.Pulsante(m, "OK").PerformClick(), m => m.Text == "" && Dialoghi.Pulsante(m, "OK") != null);
+                    Stopwatch fine = Stopwatch.StartNew();
+                    while (!t.te.IsDisposed && fine.ElapsedMilliseconds < 5000)
+                    {
+                        System.Threading.Thread.Sleep(50);
+                    }
+                    Assert.True(t.te.IsDisposed);
+                }
+            }
+            finally
+            {
+                System.Net.WebRequest.DefaultWebProxy = proxy;
+                ascolto.Stop();
             }
         }
     }

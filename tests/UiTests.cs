@@ -120,6 +120,79 @@ namespace RenlaNo.Tests
                 Assert.Equal("X2", t.Esegui(() => Uic(t).UiRetClick(dentro, MouseButtons.Right, true) + Box(t)[0].clicked));
                 Assert.Null(t.Esegui(() => Uic(t).UiRetClick(new Point(dentro.X, dentro.Y + 300), MouseButtons.Left, true)));
                 Assert.True(t.Esegui(() => Uic(t).UiCliccabile(dentro)));
+
+                // Ctrl+click copies the box's text instead
+                host.Svuota();
+                object tastiera = t.Campo("Keyboard");
+                tastiera.GetType().GetField("CtrlIsDown").SetValue(tastiera, true);
+                t.Esegui(() => TelnetTests.Invoca(t.te, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, dentro.X, dentro.Y, 0)));
+                Assert.Equal("Vendita & banco", t.Esegui(() => Clipboard.GetText()));
+                Assert.Equal("", host.Ricevuto);
+            }
+        }
+
+        [Fact]
+        public void Pressione_lunga_e_trascinamento()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                Comando(host, "UION&25&80");
+                Comando(host, BOX1);
+                t.Sincronizza();
+                Point dentro = Centro(t, 0);
+                t.Esegui(() => TelnetTests.Invoca(t.te, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, dentro.X, dentro.Y, 0)));
+                host.Attendi("X");
+                t.Esegui(() => TelnetTests.Invoca(t.te, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, dentro.X, dentro.Y, 0)));
+                host.Svuota();
+
+                // a drag down a tenth of the window pages up, a drag up pages down
+                int passo = t.Esegui(() => t.te.Height) / 10 + 5;
+                t.Esegui(() => TelnetTests.Invoca(t.te, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, dentro.X, dentro.Y, 0)));
+                t.Esegui(() => TelnetTests.Invoca(t.te, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, dentro.X, dentro.Y + passo, 0)));
+                host.Attendi("\x1b[5~");
+                t.Esegui(() => TelnetTests.Invoca(t.te, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, dentro.X, dentro.Y + passo, 0)));
+                t.Esegui(() => TelnetTests.Invoca(t.te, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, dentro.X, dentro.Y, 0)));
+                host.Attendi("\x1b[6~");
+            }
+        }
+
+        [Fact]
+        public void UISCRL_UIDEL_UIINS_UIRESIZE_e_UIWEB()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                Comando(host, "UION&25&80");
+                Comando(host, BOX1);
+                Comando(host, BOX2);
+                Comando(host, "UISCRL&10&12&2");
+                Comando(host, "UIDEL&1&1&5&40");
+                t.Sincronizza();
+                Assert.Equal(new[] { BOX2.Replace("UI&10&", "UI&12&").Replace("&P&", "&&") }, Righe(t));
+
+                Comando(host, "UI&20&2&1&20&0000&0&16777215&123&3&0&3&&3&&2&1");
+                Comando(host, "UIINS&1");
+                Comando(host, "UI&22&2&1&20&0000&0&16777215&456&3&0&3&&3&&2&1");
+                t.Sincronizza();
+                Assert.True(Box(t)[1].InsOn);
+                Assert.True(Box(t)[2].InsOn);
+                Assert.False(Box(t)[0].InsOn);
+
+                Comando(host, "UIRESIZE&1.0&1.5&1.0&1.0&1.0");
+                t.Sincronizza();
+                Assert.Equal(1.5f, Ui.varFontSizeCorr);
+                Comando(host, "UIRESIZE&1&1&1&1&1");
+
+                Comando(host, "UIWEB&5&5&10&40&0000&0&16777215&&1&0&4&&4&&0&http://127.0.0.1:9/pagina?a=1&b=2");
+                t.Sincronizza();
+                t.Esegui(() => t.te.Refresh());
+                Ui web = t.Esegui(() => Uic(t).Include_web());
+                Assert.Equal("http://127.0.0.1:9/pagina?a=1&b=2", web.link);
+                Assert.True(t.Esegui(() => t.te.Controls.Contains(web.wb)));
+                Comando(host, "UICLS&0");
+                t.Sincronizza();
+                Assert.Null(web.wb);
             }
         }
 
