@@ -77,9 +77,35 @@ namespace RenlaNo.Tests
                 });
                 host.Attendi("S");
                 host.Svuota();
-                DialogResult esito = Dialoghi.Mostra(() => new ZENTEFENShowFile(REPORT, new Font("DejaVu Sans Mono", 12), new Size(800, 600), Point.Empty, t.te), f => Clicca(f, "btnOk"));
+
+                // Opzioni: Salva writes the report with Windows line ends, Stampa Locale prints it
+                int pdf = Stampante.Stampati();
+                string stampato = null;
+                string salvato = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "renlano-" + System.Guid.NewGuid().ToString("N") + ".txt");
+                DialogResult esito = Dialoghi.Mostra(() => new ZENTEFENShowFile(REPORT, new Font("DejaVu Sans Mono", 12), new Size(800, 600), Point.Empty, t.te), f =>
+                {
+                    Clicca(f, "btnOpt");
+                    f.BeginInvoke(new System.Action(() => Clicca(f, "btnCopia")));
+                    System.Threading.Tasks.Task.Run(() =>
+                    {
+                        Dialoghi.Attendi<Form>(d =>
+                        {
+                            foreach (Control c in d.Controls)
+                            {
+                                if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) c.Text = salvato;
+                            }
+                            d.BeginInvoke(new System.Action(() => Dialoghi.Pulsante(d, "Save").PerformClick()));
+                        }, d => d.Text == "Save As");
+                        f.BeginInvoke(new System.Action(() => Clicca(f, "btnPrintWin")));
+                        Dialoghi.Attendi<Form>(d => d.BeginInvoke(new System.Action(() => Dialoghi.Pulsante(d, "OK").PerformClick())), d => d.Text == "Print");
+                        stampato = Stampante.Attendi(pdf);
+                        f.BeginInvoke(new System.Action(() => { Clicca(f, "btnRet"); Clicca(f, "btnOk"); }));
+                    });
+                });
                 Assert.Equal(DialogResult.Cancel, esito);
                 host.Attendi(" ");
+                Assert.Equal(REPORT.Replace("\n", "\r\n"), System.IO.File.ReadAllText(salvato));
+                Assert.Contains("seconda RIGA", stampato);
             }
         }
 

@@ -81,6 +81,38 @@ namespace RenlaNo.Tests
         }
     }
 
+    // The PDF printer that .ci/run adds to CUPS writes each job to ~/PDF.
+    public static class Stampante
+    {
+        static readonly string cartella = System.IO.Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+
+        public static int Stampati()
+        {
+            return System.IO.Directory.Exists(cartella) ? System.IO.Directory.GetFiles(cartella, "*.pdf").Length : 0;
+        }
+
+        // Waits for one more printed job and returns its text.
+        public static string Attendi(int prima)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (Stampati() <= prima && sw.ElapsedMilliseconds < 20000)
+            {
+                Thread.Sleep(200);
+            }
+            Assert.True(Stampati() > prima, "nothing was printed");
+            Thread.Sleep(500);
+            string ultimo = null;
+            foreach (string f in System.IO.Directory.GetFiles(cartella, "*.pdf"))
+            {
+                if (ultimo == null || System.IO.File.GetLastWriteTime(f) > System.IO.File.GetLastWriteTime(ultimo)) ultimo = f;
+            }
+            Process p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + ultimo + "\" -") { RedirectStandardOutput = true, UseShellExecute = false });
+            string testo = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return testo;
+        }
+    }
+
     public static class Dialoghi
     {
         // Waits until a form of type T is open and runs azione on its UI thread.

@@ -197,6 +197,19 @@ namespace RenlaNo.Tests
         }
 
         [Fact]
+        public void UISHC_stampa_la_finestra()
+        {
+            using (HostFinto host = new HostFinto())
+            using (Terminale t = Terminale.Connesso(host))
+            {
+                int pdf = Stampante.Stampati();
+                Comando(host, "UISHC");
+                Dialoghi.Attendi<Form>(d => d.BeginInvoke(new System.Action(() => Dialoghi.Pulsante(d, "OK").PerformClick())), d => d.Text == "Print");
+                Stampante.Attendi(pdf);
+            }
+        }
+
+        [Fact]
         public void Schermate_sovrapposte_UISSC_UIRSC()
         {
             using (HostFinto host = new HostFinto())

@@ -2886,6 +2886,7 @@ namespace RenlaNo
 				InsertMenu(sysMenuHandle, 7, MF_BYPOSITION, IDM_USCITA, "Uscita forzata");
 				InsertMenu(sysMenuHandle, 8, MF_BYPOSITION, IDM_SCHERMO_INTERO, "Schermo intero");
 				InsertMenu(sysMenuHandle, 9, MF_BYPOSITION, IDM_ASSISTENZA, "Assistenza");
+				InsertMenu(sysMenuHandle, 10, MF_BYPOSITION, IDM_SALVA_UI, "Salva UI...");
 			}
 
 			OnResize(null);
