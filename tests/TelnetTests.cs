@@ -62,12 +62,15 @@ namespace RenlaNo.Tests
                 Assert.Equal("quattro", t.Riga(3));
 
                 // SGR colours on the cells they set
-                host.Invia("\x1b[r\x1b[2J\x1b[1;1H\x1b[1;31mR\x1b[0m\x1b[22;32mG\x1b[44mB");
+                host.Invia("\x1b[r\x1b[2J\x1b[1;1H\x1b[1;31mR\x1b[0m\x1b[22;32mG\x1b[44mB\x1b[0mD");
                 t.Sincronizza();
                 Assert.Equal(Color.FromArgb(255, 0, 0), Cella(t, 0, 0, "FGColor"));
                 Assert.Equal(true, Cella(t, 0, 0, "IsBold"));
                 Assert.Equal(Color.FromArgb(0, 196, 0), Cella(t, 0, 1, "FGColor"));
                 Assert.Equal(Color.FromArgb(0, 0, 196), Cella(t, 0, 2, "BGColor"));
+                // SGR 0 gives the terminal's own colours back
+                Assert.Equal(new Color(), Cella(t, 0, 3, "FGColor"));
+                Assert.Equal(new Color(), Cella(t, 0, 3, "BGColor"));
             }
         }
 

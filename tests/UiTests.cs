@@ -11,9 +11,12 @@ namespace RenlaNo.Tests
         const string BOX1 = "UI&2&2&3&30&0000&16777215&255&Vendita \x86 banco&1&16777215&4&Cassa&0&\r|X&0";
         const string BOX2 = "UI&10&2&3&60&2020&32768&13434828&Tachipirina&7&0&4&Prezzo&8&P&0";
 
-        static void Comando(HostFinto host, string comando)
+        static void Comando(HostFinto host, params string[] comandi)
         {
-            host.Invia("\x1b(5" + comando + "\x1b(9");
+            foreach (string comando in comandi)
+            {
+                host.Invia("\x1b(5" + comando + "\x1b(9");
+            }
         }
 
         static Ui_container Uic(Terminale t)
@@ -45,9 +48,7 @@ namespace RenlaNo.Tests
             using (HostFinto host = new HostFinto())
             using (Terminale t = Terminale.Connesso(host))
             {
-                Comando(host, "UION&25&80");
-                Comando(host, BOX1);
-                Comando(host, BOX2);
+                Comando(host, "UION&25&80", BOX1, BOX2);
                 t.Sincronizza();
                 Assert.True(Uic(t).active);
                 Assert.Equal(2, Box(t).Count);
@@ -86,9 +87,7 @@ namespace RenlaNo.Tests
             using (HostFinto host = new HostFinto())
             using (Terminale t = Terminale.Connesso(host))
             {
-                Comando(host, "UION&25&80");
-                Comando(host, BOX1);
-                Comando(host, BOX2);
+                Comando(host, "UION&25&80", BOX1, BOX2);
                 t.Sincronizza();
                 righe = Righe(t);
                 Assert.Equal(2, righe.Length);
@@ -110,8 +109,7 @@ namespace RenlaNo.Tests
             using (HostFinto host = new HostFinto())
             using (Terminale t = Terminale.Connesso(host))
             {
-                Comando(host, "UION&25&80");
-                Comando(host, BOX1);
+                Comando(host, "UION&25&80", BOX1);
                 t.Sincronizza();
                 Point dentro = Centro(t, 0);
                 t.Esegui(() => TelnetTests.Invoca(t.te, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, dentro.X, dentro.Y, 0)));
@@ -137,8 +135,7 @@ namespace RenlaNo.Tests
             using (HostFinto host = new HostFinto())
             using (Terminale t = Terminale.Connesso(host))
             {
-                Comando(host, "UION&25&80");
-                Comando(host, BOX1);
+                Comando(host, "UION&25&80", BOX1);
                 t.Sincronizza();
                 Point dentro = Centro(t, 0);
                 t.Esegui(() => TelnetTests.Invoca(t.te, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, dentro.X, dentro.Y, 0)));
@@ -163,9 +160,7 @@ namespace RenlaNo.Tests
             using (HostFinto host = new HostFinto())
             using (Terminale t = Terminale.Connesso(host))
             {
-                Comando(host, "UION&25&80");
-                Comando(host, BOX1);
-                Comando(host, BOX2);
+                Comando(host, "UION&25&80", BOX1, BOX2);
                 Comando(host, "UISCRL&10&12&2");
                 Comando(host, "UIDEL&1&1&5&40");
                 t.Sincronizza();
@@ -215,8 +210,7 @@ namespace RenlaNo.Tests
             using (HostFinto host = new HostFinto())
             using (Terminale t = Terminale.Connesso(host))
             {
-                Comando(host, "UION&25&80");
-                Comando(host, BOX1);
+                Comando(host, "UION&25&80", BOX1);
                 Comando(host, "UISSC");
                 Comando(host, BOX1.Replace("Vendita \x86 banco", "Sopra").Replace("\r|X", "S"));
                 t.Sincronizza();
@@ -245,9 +239,7 @@ namespace RenlaNo.Tests
             using (HostFinto host = new HostFinto())
             using (Terminale t = Terminale.Connesso(host))
             {
-                Comando(host, "UION&25&80");
-                Comando(host, BOX1);
-                Comando(host, BOX2);
+                Comando(host, "UION&25&80", BOX1, BOX2);
                 t.Sincronizza();
                 t.Tasti("alt+s");
                 Dialoghi.Attendi<Form>(d =>

@@ -1966,6 +1966,9 @@ namespace RenlaNo
 			CharAttribs.IsBold = false;
 			CharAttribs.IsBlinking = false;
 			CharAttribs.IsInverse = false;
+			CharAttribs.FGColor = new Color(); // colori del terminale
+			CharAttribs.BGColor = new Color();
+			color_code = 0;
 		}
 
 		int color_code;
