@@ -73,14 +73,21 @@ namespace Routrek.SSHC
             new Thread(() =>
             {
                 byte[] buffer = new byte[param.WindowSize];
-                while (client.IsConnected)
+                try
                 {
-                    arrivati.WaitOne(1000);
-                    int n;
-                    while ((n = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    while (client.IsConnected)
                     {
-                        receiver.OnData(buffer, 0, n);
+                        arrivati.WaitOne(1000);
+                        int n;
+                        while ((n = stream.Read(buffer, 0, buffer.Length)) > 0)
+                        {
+                            receiver.OnData(buffer, 0, n);
+                        }
                     }
+                }
+                catch (Exception)
+                {
+                    // il ricevitore non c'e' piu' (finestra chiusa) o la connessione e' caduta: la lettura finisce
                 }
             }) { IsBackground = true }.Start();
             return new SSHChannel(stream);

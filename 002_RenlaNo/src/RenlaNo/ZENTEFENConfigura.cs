@@ -10,7 +10,6 @@ namespace RenlaNo
 	public class ZENTEFENConfigura : Form
 	{
 		private Config cfg;
-		private TerminalEmulator te;
 		/// <summary>
 		/// Vero quando la configurazione va completata prima che il terminale possa proseguire.
 		/// </summary>
@@ -34,7 +33,6 @@ namespace RenlaNo
 			InitializeComponent();
 			this.cfg = cfg;
 			this.obbligatoria = obbligatoria;
-			this.te = te;
 			txtHost.Text = cfg.Hostname;
 			numPorta.Value = cfg.Port;
 			txtUtente.Text = cfg.Username;
