@@ -115,7 +115,7 @@ namespace RenlaNo.Tests
 
     public static class Dialoghi
     {
-        // Waits until a form of type T is open and runs azione on its UI thread.
+        // Waits until a form of type T is open and runs azione on the UI thread.
         public static T Attendi<T>(Action<T> azione, Func<T, bool> quale = null) where T : Form
         {
             Stopwatch sw = Stopwatch.StartNew();
@@ -123,10 +123,14 @@ namespace RenlaNo.Tests
             while (form == null && sw.ElapsedMilliseconds < 20000)
             {
                 Thread.Sleep(50);
-                foreach (Form f in Application.OpenForms)
+                form = FilaUi.Esegui(() =>
                 {
-                    if (f is T && f.Visible && (quale == null || quale((T)f))) form = (T)f;
-                }
+                    foreach (Form f in Application.OpenForms)
+                    {
+                        if (f is T && f.Visible && (quale == null || quale((T)f))) return (T)f;
+                    }
+                    return null;
+                });
             }
             Assert.NotNull(form);
             form.Invoke(new Action(() => azione(form)));
@@ -145,46 +149,80 @@ namespace RenlaNo.Tests
             return null;
         }
 
-        // Shows the form as a modal dialog on its own UI thread, runs azione on it and waits for it to close.
+        // Shows the form as a modal dialog, runs azione on it and waits for it to close.
         public static DialogResult Mostra(Func<Form> crea, Action<Form> azione)
         {
             DialogResult risultato = DialogResult.None;
             Form form = null;
-            ManualResetEvent aperto = new ManualResetEvent(false);
-            Thread thread = new Thread(() =>
+            ManualResetEvent aperto = new ManualResetEvent(false), chiuso = new ManualResetEvent(false);
+            FilaUi.Avvia(() =>
             {
                 form = crea();
                 form.Shown += (s, e) => aperto.Set();
                 risultato = form.ShowDialog();
+                chiuso.Set();
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.IsBackground = true;
-            thread.Start();
             Assert.True(aperto.WaitOne(20000), "the dialog did not open");
             form.Invoke(new Action(() => azione(form)));
-            Assert.True(thread.Join(10000), "the dialog did not close");
+            Assert.True(chiuso.WaitOne(10000), "the dialog did not close");
             return risultato;
         }
     }
 
-    // The real TerminalEmulator, built as Main builds it, run on its own UI thread.
+    // All the tests' windows live on one UI thread: Mono's X11 driver crashes with several at once.
+    public static class FilaUi
+    {
+        private static Form ancora;
+        private static Thread thread;
+
+        private static Form Ancora()
+        {
+            lock (typeof(FilaUi))
+            {
+                if (thread == null || !thread.IsAlive || ancora.IsDisposed)
+                {
+                    ManualResetEvent pronto = new ManualResetEvent(false);
+                    thread = new Thread(() =>
+                    {
+                        ancora = new Form();
+                        IntPtr handle = ancora.Handle;
+                        pronto.Set();
+                        Application.Run();
+                    });
+                    thread.SetApartmentState(ApartmentState.STA);
+                    thread.IsBackground = true;
+                    thread.Start();
+                    pronto.WaitOne();
+                }
+                return ancora;
+            }
+        }
+
+        public static void Avvia(Action a)
+        {
+            Ancora().BeginInvoke(a);
+        }
+
+        public static T Esegui<T>(Func<T> f)
+        {
+            return (T)Ancora().Invoke(f);
+        }
+    }
+
+    // The real TerminalEmulator, built as Main builds it, shown on the UI thread.
     public class Terminale : IDisposable
     {
         public TerminalEmulator te;
-        private readonly Thread thread;
 
         public Terminale(params string[] args)
         {
             ManualResetEvent pronto = new ManualResetEvent(false);
-            thread = new Thread(() =>
+            FilaUi.Avvia(() =>
             {
                 te = new TerminalEmulator(args);
                 te.Shown += (s, e) => pronto.Set();
-                Application.Run(te);
+                te.Show();
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.IsBackground = true;
-            thread.Start();
             Assert.True(pronto.WaitOne(20000), "the terminal window did not open");
         }
 
@@ -253,7 +291,6 @@ namespace RenlaNo.Tests
                 catch (ObjectDisposedException) { }
                 catch (InvalidOperationException) { }
             }
-            thread.Join(5000);
         }
     }
 }

@@ -46,6 +46,7 @@ namespace TallaBex
             Imposta(pars, false, false).link = String.Join("&", pars, 16, pars.Length - 16);
         }
 
+        // il box della schermata corrente alla stessa riga e colonna viene aggiornato, altrimenti se ne aggiunge uno
         private Ui Imposta(string[] pars, bool campo_input, bool shadow)
         {
             TablePosition tp = new TablePosition(int.Parse(pars[1]), int.Parse(pars[2]));
