@@ -10,15 +10,13 @@ namespace Routrek.SSHC
 {
     public enum SSHProtocol
     {
-        SSH1,
         SSH2
     }
 
+    // solo l'accesso con password
     public enum AuthenticationType
     {
-        PublicKey,
-        Password,
-        KeyboardInteractive
+        Password
     }
 
     public class SSHConnectionParameter
