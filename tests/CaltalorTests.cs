@@ -105,6 +105,8 @@ namespace RenlaNo.Tests
 
                 CALTALOR_RESPONSE_TYPE risposta = CALTALOR_RESPONSE_TYPE.CALTALOR_RESPONSE_TYPE_UNKNOWN_ERROR;
                 Assert.Equal(CALTALOR_CODE.CALTALOR_CODE_INVALID_AUTH_ID, CaltalorLite.CALTALORGetAuthenticationResponseType(id + 1, ref risposta));
+                // a failed icon query is no genuine pack
+                Assert.Equal(CALTALOR_RESULT_ICON.CALTALOR_RESULT_ICON_ERROR, CaltalorLite.Visualizza_icona(id + 1));
             }
             finally
             {

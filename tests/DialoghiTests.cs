@@ -48,6 +48,13 @@ namespace RenlaNo.Tests
                     Clicca(f, "btnCerca");
                     Assert.Equal(REPORT.IndexOf("a", REPORT.IndexOf("a") + 1), testo.SelectionStart);
 
+                    // a text typed while a search still runs gets its own matches alone
+                    f.BeginInvoke(new System.Action(() => cerca.Text = "terza"));
+                    cerca.Text = "riga";
+                    Assert.Equal(REPORT.IndexOf("terza"), testo.SelectionStart);
+                    Clicca(f, "btnCerca");
+                    Assert.True(avviso.Visible);
+
                     cerca.Text = "riga";
                     Chiama(f, "txtCerca_KeyDown", null, new KeyEventArgs(Keys.Return));
                     Chiama(f, "txtCerca_KeyDown", null, new KeyEventArgs(Keys.Return));

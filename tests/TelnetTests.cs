@@ -61,6 +61,12 @@ namespace RenlaNo.Tests
                 Assert.Equal("", t.Riga(2));
                 Assert.Equal("quattro", t.Riga(3));
 
+                // ESC [ r gives the whole screen back, and a bottom past the screen stops at its last row
+                host.Invia("\x1b[r\x1b[2J\x1b[2;1Hdue\x1b[3;1H\n\x1b[1;99r\x1b[25;1Hultima\n");
+                t.Sincronizza();
+                Assert.Equal("due", t.Riga(0));
+                Assert.Equal("ultima", t.Riga(23));
+
                 // SGR colours on the cells they set
                 host.Invia("\x1b[r\x1b[2J\x1b[1;1H\x1b[1;31mR\x1b[0m\x1b[22;32mG\x1b[44mB\x1b[0mD");
                 t.Sincronizza();
@@ -161,6 +167,13 @@ namespace RenlaNo.Tests
                 t.Esegui(() => System.Windows.Forms.Clipboard.SetText("incolla"));
                 t.Esegui(() => Invoca(t.te, "OnMouseClick", new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Middle, 1, 5, 5, 0)));
                 host.Attendi("incolla");
+                // a character outside Latin-1 goes as '?', and the session stays
+                t.te.BeginInvoke(new System.Action(() =>
+                {
+                    System.Windows.Forms.Clipboard.SetText("5 €");
+                    Invoca(t.te, "OnMouseClick", new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Middle, 1, 5, 5, 0));
+                }));
+                host.Attendi("5 ?");
             }
         }
 

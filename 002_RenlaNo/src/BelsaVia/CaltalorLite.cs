@@ -196,7 +196,7 @@ namespace BelsaVia
             }
             else
             {
-                return icon;
+                return CALTALOR_RESULT_ICON.CALTALOR_RESULT_ICON_ERROR;
             }
         }
         #endregion

@@ -724,13 +724,12 @@ namespace RenlaNo
 
 			SSHConnection conn;
 
-			Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-
 			IPAddress ip;
 			if (IPAddress.TryParse(hostname, out ip) == false)
 			{
 				ip = System.Net.Dns.GetHostEntry(hostname).AddressList[0];
 			}
+			Socket s = new Socket(ip.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 
 			s.Connect(new IPEndPoint(ip, port));
 			conn = SSHConnection.Connect(p, reader, s);
@@ -757,6 +756,7 @@ namespace RenlaNo
 			try
 			{
 				Socket socket = (Socket)ar.AsyncState;
+				socket.EndConnect(ar);
 				if (socket.Connected)
 				{
 					uc_CommsStateObject CurState = new uc_CommsStateObject();
@@ -844,7 +844,7 @@ namespace RenlaNo
 				i = 0;
 				while (i < strText.Length)
 				{
-					byte TmpByte = System.Convert.ToByte(strText[i]);
+					byte TmpByte = strText[i] > 255 ? (byte)'?' : System.Convert.ToByte(strText[i]); // fuori da Latin-1: '?'
 					CurBytes[i] = TmpByte;
 					++i;
 				}
@@ -1074,25 +1074,29 @@ namespace RenlaNo
 						Lower_Shadow = Color.FromArgb(196, 196, 196);
 					}
 
+					Pen Upper_Pen = new Pen(Upper_Shadow, 1);
+					Pen Lower_Pen = new Pen(Lower_Shadow, 1);
 					if (x == 0 || AttribGrid[y][x].BGColor != AttribGrid[y][x - 1].BGColor)
 					{
-						CurGraphics.DrawLine(new Pen(Upper_Shadow, 1), x1, y1, x1, y2);
+						CurGraphics.DrawLine(Upper_Pen, x1, y1, x1, y2);
 					}
 					if (y == 0 || AttribGrid[y][x].BGColor != AttribGrid[y - 1][x].BGColor)
 					{
-						CurGraphics.DrawLine(new Pen(Upper_Shadow, 1), x1 - 1, y1, x2 - 1, y1);
+						CurGraphics.DrawLine(Upper_Pen, x1 - 1, y1, x2 - 1, y1);
 					}
 
 					if (x == Cols - 1 || AttribGrid[y][x].BGColor != AttribGrid[y][x + 1].BGColor)
 					{
-						CurGraphics.DrawLine(new Pen(Lower_Shadow, 1), x2 - 1, y1, x2 - 1, y2);
-						CurGraphics.DrawLine(new Pen(Lower_Shadow, 1), x2, y1 - 1, x2, y2);
+						CurGraphics.DrawLine(Lower_Pen, x2 - 1, y1, x2 - 1, y2);
+						CurGraphics.DrawLine(Lower_Pen, x2, y1 - 1, x2, y2);
 					}
 					if (y == Rows - 1 || AttribGrid[y][x].BGColor != AttribGrid[y + 1][x].BGColor)
 					{
-						CurGraphics.DrawLine(new Pen(Lower_Shadow, 1), x1 - 1, y2 + 1, x2, y2 + 1);
-						CurGraphics.DrawLine(new Pen(Lower_Shadow, 1), x1, y2, x2, y2);
+						CurGraphics.DrawLine(Lower_Pen, x1 - 1, y2 + 1, x2, y2 + 1);
+						CurGraphics.DrawLine(Lower_Pen, x1, y2, x2, y2);
 					}
+					Upper_Pen.Dispose();
+					Lower_Pen.Dispose();
 				}
 			}
 		}
@@ -1482,9 +1486,11 @@ namespace RenlaNo
 				{
 					CharGrid[i] = CharGrid[i - 1];
 					AttribGrid[i] = AttribGrid[i - 1];
+					KeyGrid[i] = KeyGrid[i - 1];
 				}
 				CharGrid[TopMargin] = new char[Cols];
 				AttribGrid[TopMargin] = new CharAttribStruct[Cols];
+				KeyGrid[TopMargin] = new string[Cols];
 			}
 			CaretUp();
 		}
@@ -1794,7 +1800,7 @@ namespace RenlaNo
 					Modes.Flags = Modes.Flags | uc_Mode.KeypadAppln;
 					break;
 				case "\x1b>":
-					Modes.Flags = Modes.Flags ^ uc_Mode.KeypadAppln;
+					Modes.Flags = Modes.Flags & ~uc_Mode.KeypadAppln;
 					break;
 				case "\x1b[B":
 					if (e.CurParams.Count() > 0)
@@ -1943,6 +1949,8 @@ namespace RenlaNo
 
 		private void SetScrollRegion(uc_Params CurParams)
 		{
+			TopMargin = 0; // senza parametri la regione e' tutto lo schermo
+			BottomMargin = Rows - 1;
 			if (CurParams.Count() > 0)
 			{
 				TopMargin = System.Convert.ToInt32(CurParams.Elements[0]) - 1;
@@ -1951,7 +1959,7 @@ namespace RenlaNo
 			{
 				BottomMargin = System.Convert.ToInt32(CurParams.Elements[1]) - 1;
 			}
-			if (BottomMargin == 0)
+			if (BottomMargin <= 0 || BottomMargin > Rows - 1)
 			{
 				BottomMargin = Rows - 1;
 			}
@@ -2618,7 +2626,7 @@ namespace RenlaNo
 		private static double strVerToNumVer(string versione)
 		{
 			versione = versione.Remove(versione.IndexOf('.'), 1);
-			return Convert.ToDouble(versione.Replace(".", ","));
+			return Convert.ToDouble(versione.Replace(".", ","), new System.Globalization.CultureInfo("it-IT"));
 		}
 
 		private void MandaVersione(string[] par)
@@ -2787,7 +2795,9 @@ namespace RenlaNo
 						FormCfg.Location = new Point((this.ClientRectangle.Width - FormCfg.Width) / 2, (this.ClientRectangle.Height - FormCfg.Height) / 2);
 						if (FormCfg.ShowDialog() != DialogResult.OK)
 						{
+							uscita_abilitata = true;
 							Application.Exit();
+							return;
 						}
 					}
 				}
@@ -2863,6 +2873,7 @@ namespace RenlaNo
 			{
 				timer_login = new System.Timers.Timer();
 				timer_login.Interval = 25000.0;
+				timer_login.SynchronizingObject = this; // Elapsed sul thread della finestra
 				timer_login.Elapsed += timer_login_Elapsed;
 				timer_login.Start();
 			}

@@ -128,7 +128,7 @@ namespace RenlaNo
 
       // Centres the row. Each button's share of maxW already includes 20 px of gap, so half of one
       // gap goes before the first button. Example: three buttons give maxW 558 and Width 558, so
-      // they start at 10, 186 and 362.
+      // they start at 10, 196 and 382.
       startx = (this.Width - maxW) / 2 + spazioOr / 2;
       starty = this.Height - maxH - 40;
 
@@ -139,35 +139,35 @@ namespace RenlaNo
           case "O":
             if (buttonOk.Visible == false) continue;
             buttonOk.Location = new System.Drawing.Point (startx, starty);
-            startx += buttonOk.Width + spazioOr / 2;
+            startx += buttonOk.Width + spazioOr;
             break;
           case "S":
             if (buttonSi.Visible == false) continue;
             buttonSi.Location = new System.Drawing.Point (startx, starty);
             // The fixed buttons all share a 166 px width, so buttonOk's width spaces each of them.
             // Only the user-defined button, which auto-sizes, uses its own width.
-            startx += buttonOk.Width + spazioOr / 2;
+            startx += buttonOk.Width + spazioOr;
             break;
           case "N":
             if (buttonNo.Visible == false) continue;
             buttonNo.Location = new System.Drawing.Point (startx, starty);
-            startx += buttonOk.Width + spazioOr / 2;
+            startx += buttonOk.Width + spazioOr;
             break;
           case "A":
             if (buttonAnnulla.Visible == false) continue;
             buttonAnnulla.Location = new System.Drawing.Point (startx, starty);
-            startx += buttonOk.Width + spazioOr / 2;
+            startx += buttonOk.Width + spazioOr;
             break;
           case "T":
             if (buttonTutti.Visible == false) continue;
             buttonTutti.Location = new System.Drawing.Point (startx, starty);
-            startx += buttonOk.Width + spazioOr / 2;
+            startx += buttonOk.Width + spazioOr;
             break;
           case "U":
             if (buttonUserDef.Visible == true)
             {
               buttonUserDef.Location = new System.Drawing.Point (startx, starty);
-              startx += buttonUserDef.Width + spazioOr / 2;
+              startx += buttonUserDef.Width + spazioOr;
             }
             break;
           default:

@@ -329,6 +329,7 @@ namespace RenlaNo
       textBox.Font = font;
       this.Text = "Show file";
       this.Size = window_size;
+      this.StartPosition = FormStartPosition.Manual;
       this.Location = window_location;
       txtCerca.Font = font;
 
@@ -340,6 +341,7 @@ namespace RenlaNo
       graphics.PageUnit = GraphicsUnit.Pixel;
       SizeF sizefTxt = graphics.MeasureString(testo,textBox.Font,textBox.Width);
       SizeF sizefChr = graphics.MeasureString("A",textBox.Font, textBox.Width);
+      graphics.Dispose();
 
       Console.WriteLine("szTxt: " + sizefTxt.Width.ToString() + "," + sizefTxt.Height.ToString());
       // Spare height is the box height minus the measured text, two character heights and one
@@ -367,6 +369,7 @@ namespace RenlaNo
     private void txtCerca_TextChanged(object sender, System.EventArgs e)
     {
       int cin = 0;
+      string cerca = txtCerca.Text;
       pos_find.Clear();
       cur_pos = 0;
       if (txtCerca.Text != "")
@@ -383,8 +386,13 @@ namespace RenlaNo
             pos_find.Add(cin);
             cin += txtCerca.Text.Length;
             txtCerca.BackColor = Color.White;
-            // Pumps messages so the window stays responsive while a long report is scanned.
+            // Pumps messages so the window stays responsive while a long report is scanned. A text
+            // typed meanwhile has run its own search, which this one leaves in place.
             Application.DoEvents();
+            if (txtCerca.Text != cerca)
+            {
+              return;
+            }
           }
         }
         if (pos_find.Count > 0)
@@ -510,6 +518,7 @@ namespace RenlaNo
       {
         Font font1 = new Font("Courier New", 16 * font_scaling, FontStyle.Regular);
         SizeF size1 = e.Graphics.MeasureString("AAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA", font1);
+        font1.Dispose();
         if (size1.Width > e.MarginBounds.Width)
         {
           font_scaling -= 0.1f;
@@ -530,13 +539,13 @@ namespace RenlaNo
 			{ 
 				yPos = topMargin + (count * printFont.GetHeight(e.Graphics)); 
         e.Graphics.DrawString(line,printFont , myBrush , leftMargin, 
-          yPos, new StringFormat());
+          yPos, StringFormat.GenericDefault);
 				count++;
 			}
 
 
       // If more lines exist, print another page.
-      if (line != null)
+      if (myReader.Peek() != -1)
       {
         e.HasMorePages = true;
       }
@@ -545,6 +554,7 @@ namespace RenlaNo
         e.HasMorePages = false;
       }
       myBrush.Dispose();
+      printFont.Dispose();
     }
 
     private void btnOpt_Click(object sender, EventArgs e)

@@ -23,6 +23,7 @@ namespace RenlaNo
             this.InitializeComponent();
             // Applied after InitializeComponent so the caller's size replaces the designer's.
             this.Size = window_size;
+            this.StartPosition = FormStartPosition.Manual;
             this.Location = window_location;
             this.url = url;
             this.Text = url;
