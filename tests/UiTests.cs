@@ -92,6 +92,8 @@ namespace RenlaNo.Tests
                 righe = Righe(t);
                 Assert.Equal(2, righe.Length);
                 Assert.Equal("UI&2&2&3&30&0000&16777215&255&Vendita \x86 banco&1&16777215&4&Cassa&0&&0", righe[0].TrimEnd('\r'));
+                string c = (string)typeof(Ui).GetMethod("ToTestoC", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Box(t)[0], null);
+                Assert.StartsWith("Ui (2, 2, 3, 30, NO_PADDING, UiColor(\"#FFFFFF\"), UiColor(\"#0000FF\"), \"Vendita & banco\", ", c);
 
                 Comando(host, "UICLS&0");
                 foreach (string riga in righe)

@@ -43,6 +43,7 @@ namespace TallaBex
         public static FontFamily varFontName;
 
         private static PrivateFontCollection pfc;
+        private static List<PrivateFontCollection> pfc_caricate = new List<PrivateFontCollection>(); // tiene vive le famiglie delle raccolte precedenti
         private static List<byte[]> fonts_0 = new List<byte[]>();
         private static List<byte[]> fonts_1 = new List<byte[]>();
         private static List<byte[]> fonts_2 = new List<byte[]>();
@@ -68,6 +69,7 @@ namespace TallaBex
             tmpFont.Dispose();
             tmpFont = new Font(varFontName, TestFontSize, FontStyle.Regular);
             VarTestStringSize = g.MeasureString(testString, tmpFont);
+            tmpFont.Dispose();
             tmpFont = new Font(labelFontName, TestFontSize, FontStyle.Regular);
             LabelTestStringSize = g.MeasureString(testString, tmpFont);
             tmpFont.Dispose();
@@ -302,6 +304,12 @@ namespace TallaBex
         // crea nuovi pennelli in base ai colori di testo, sfondo e bordo
         public void AggiornaPennelli()
         {
+            if (BrushSfondo != null)
+            {
+                BrushSfondo.Dispose();
+                BrushBordo.Dispose();
+                BrushTesto.Dispose();
+            }
             BrushSfondo = new SolidBrush(this.colore_sfondo);
             BrushBordo = new SolidBrush(this.colore_bordo);
             BrushTesto = new SolidBrush(this.colore_testo);
@@ -487,11 +495,14 @@ namespace TallaBex
 
             if (Selezionato)
             {
-                g.DrawRectangle(new Pen(Brushes.Magenta), Tbox);
+                g.DrawRectangle(Pens.Magenta, Tbox);
             }
             else
             {
-                g.DrawRectangle(new Pen(this.BrushBordo), Tbox);
+                using (Pen PenBordo = new Pen(this.BrushBordo))
+                {
+                    g.DrawRectangle(PenBordo, Tbox);
+                }
             }
 
             // This paints a single pixel just outside the top-left corner of the box, in the
@@ -504,9 +515,9 @@ namespace TallaBex
             if (shadow && colore_bordo!=colore_sfondo)
             {
                 Pen LPen;
-                LPen = new Pen(Color.White);
+                LPen = Pens.White;
                 g.DrawLine(LPen, Tbox.X, Tbox.Y + 1, Tbox.X + Tbox.Width - 1, Tbox.Y + 1);
-                LPen = new Pen(Color.Gray);
+                LPen = Pens.Gray;
                 g.DrawLine(LPen, Tbox.X + Tbox.Width - 1, Tbox.Y + 1, Tbox.X + Tbox.Width - 1, Tbox.Y + Tbox.Height - 1);
             }
 
@@ -520,9 +531,11 @@ namespace TallaBex
                 request.Timeout = 3000;
                 request.UseDefaultCredentials = false;
                 request.Proxy.Credentials = CredentialCache.DefaultCredentials;
-                using (Stream stream = request.GetResponse().GetResponseStream())
+                using (WebResponse response = request.GetResponse())
+                using (Stream stream = response.GetResponseStream())
+                using (Image immagine = Image.FromStream(stream))
                 {
-                    g.DrawImage(Image.FromStream(stream), Tbox);
+                    g.DrawImage(immagine, Tbox);
                 }
             }
             else
@@ -684,6 +697,8 @@ namespace TallaBex
 
             System.Drawing.Region[] stringRegions = graphics.MeasureCharacterRanges(tempString, font, rect, format);
             rect = stringRegions[0].GetBounds(graphics);
+            stringRegions[0].Dispose();
+            format.Dispose();
 
             return (int)rect.Right;
         }
@@ -804,6 +819,7 @@ namespace TallaBex
                 bigFontName = pfc.Families[0];
                 varFontNameNormal = pfc.Families[0];
                 varFontNameStrong = pfc.Families[0];
+                pfc_caricate.Add(pfc);
                 pfc = new PrivateFontCollection();
                 fonts_1.Add(Resources.ZENTEFENDejaVuSansMono);
                 fonts_1.Add(Resources.ZENTEFENDejaVuSansMono_Bold);
@@ -819,6 +835,7 @@ namespace TallaBex
                     Logger.Log("Aggiunto font " + FontByteArray.ToString());
                 }
                 fixFontName = pfc.Families[0];
+                pfc_caricate.Add(pfc);
                 pfc = new PrivateFontCollection();
                 fonts_2.Add(Resources.ZENTEFENSegoeUI);
                 fonts_2.Add(Resources.ZENTEFENSegoeUI_Bold);
@@ -881,6 +898,7 @@ namespace TallaBex
         {
             // A style not listed here leaves FontTesto unchanged. The label fonts are static and
             // shared, so every box rebuilds them for all boxes.
+            Font FontVecchio = this.FontTesto;
             switch (this.stile_testo)
             {
                 case stili_testo.STYLE_BOLD:
@@ -910,6 +928,15 @@ namespace TallaBex
                 case stili_testo.STYLE_BIG_ITALIC:
                     this.FontTesto = new Font(varFontName, bigFontSize, FontStyle.Italic);
                     break;
+            }
+            if (FontVecchio != null && FontVecchio != this.FontTesto)
+            {
+                FontVecchio.Dispose();
+            }
+            if (labelFont != null)
+            {
+                labelFont.Dispose();
+                labelFontReduced.Dispose();
             }
             labelFont = new Font(labelFontName, labelFontSize, FontStyle.Regular);
             labelFontReduced = new Font(labelFontName, labelFontSizeReduced, FontStyle.Regular);
@@ -966,7 +993,7 @@ namespace TallaBex
             if (c.IsKnownColor || c.IsNamedColor || c.IsSystemColor)
                 return "COLOR_"+ToLowercaseNamingConvention(c.Name);
             else
-                return "UiColor(\"" + System.Drawing.ColorTranslator.ToHtml(c).ToString()+"\");";
+                return "UiColor(\"" + System.Drawing.ColorTranslator.ToHtml(c).ToString()+"\")";
         }
 
         /// <summary>
