@@ -991,7 +991,7 @@ namespace TallaBex
             // is written as a UiColor call with its HTML form; for example, an unnamed (255,0,0)
             // becomes "#FF0000".
             if (c.IsKnownColor || c.IsNamedColor || c.IsSystemColor)
-                return "COLOR_"+ToLowercaseNamingConvention(c.Name);
+                return "COLOR_"+ToUppercaseNamingConvention(c.Name);
             else
                 return "UiColor(\"" + System.Drawing.ColorTranslator.ToHtml(c).ToString()+"\")";
         }
@@ -1024,7 +1024,7 @@ namespace TallaBex
 
         // Converts a "CamelCase" identifier to an upper-case,
         // underscore-separated one, e.g. "DarkRed" -> "DARK_RED".
-        private static string ToLowercaseNamingConvention(string s)
+        private static string ToUppercaseNamingConvention(string s)
         {
             var r = new System.Text.RegularExpressions.Regex(@"
                 (?<=[A-Z])(?=[A-Z][a-z]) |
