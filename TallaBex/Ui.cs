@@ -44,9 +44,9 @@ namespace TallaBex
 
         private static PrivateFontCollection pfc;
         private static List<PrivateFontCollection> pfc_caricate = new List<PrivateFontCollection>(); // tiene vive le famiglie delle raccolte precedenti
-        private static List<byte[]> fonts_0 = new List<byte[]>();
-        private static List<byte[]> fonts_1 = new List<byte[]>();
-        private static List<byte[]> fonts_2 = new List<byte[]>();
+        private static List<byte[]> fonts_var = new List<byte[]>();
+        private static List<byte[]> fonts_fix = new List<byte[]>();
+        private static List<byte[]> fonts_label = new List<byte[]>();
 
         private static int fontLength;
 
@@ -799,11 +799,11 @@ namespace TallaBex
 
                 pfc = new PrivateFontCollection();
                 Logger.Log("carico fonts");
-                fonts_0.Add(Properties.Resources.ZENTEFENArialMT);
-                fonts_0.Add(Properties.Resources.ZENTEFENArial_BoldMT);
-                fonts_0.Add(Properties.Resources.ZENTEFENArial_ItalicMT);
-                Logger.Log("0 font memory load fonts count: "+fonts_0.Count);
-                foreach (byte[] FontByteArray in fonts_0)
+                fonts_var.Add(Properties.Resources.ZENTEFENArialMT);
+                fonts_var.Add(Properties.Resources.ZENTEFENArial_BoldMT);
+                fonts_var.Add(Properties.Resources.ZENTEFENArial_ItalicMT);
+                Logger.Log("0 font memory load fonts count: "+fonts_var.Count);
+                foreach (byte[] FontByteArray in fonts_var)
                 {
                     fontLength = FontByteArray.Length;
                     // AddMemoryFont takes a pointer, so each resource is copied into unmanaged
@@ -821,11 +821,11 @@ namespace TallaBex
                 varFontNameStrong = pfc.Families[0];
                 pfc_caricate.Add(pfc);
                 pfc = new PrivateFontCollection();
-                fonts_1.Add(Resources.ZENTEFENDejaVuSansMono);
-                fonts_1.Add(Resources.ZENTEFENDejaVuSansMono_Bold);
-                fonts_1.Add(Resources.ZENTEFENDejaVuSansMono_Oblique);
-                Logger.Log("1 font memory load fonts count: "+fonts_1.Count);
-                foreach (byte[] FontByteArray in fonts_1)
+                fonts_fix.Add(Resources.ZENTEFENDejaVuSansMono);
+                fonts_fix.Add(Resources.ZENTEFENDejaVuSansMono_Bold);
+                fonts_fix.Add(Resources.ZENTEFENDejaVuSansMono_Oblique);
+                Logger.Log("1 font memory load fonts count: "+fonts_fix.Count);
+                foreach (byte[] FontByteArray in fonts_fix)
                 {
                     fontLength = FontByteArray.Length;
                     IntPtr ptrMeFont = Marshal.AllocCoTaskMem(fontLength);
@@ -837,11 +837,11 @@ namespace TallaBex
                 fixFontName = pfc.Families[0];
                 pfc_caricate.Add(pfc);
                 pfc = new PrivateFontCollection();
-                fonts_2.Add(Resources.ZENTEFENSegoeUI);
-                fonts_2.Add(Resources.ZENTEFENSegoeUI_Bold);
-                fonts_2.Add(Resources.ZENTEFENSegoeUI_Italic);
-                Logger.Log("2 font memory load fonts count: "+fonts_2.Count);
-                foreach (byte[] FontByteArray in fonts_2)
+                fonts_label.Add(Resources.ZENTEFENSegoeUI);
+                fonts_label.Add(Resources.ZENTEFENSegoeUI_Bold);
+                fonts_label.Add(Resources.ZENTEFENSegoeUI_Italic);
+                Logger.Log("2 font memory load fonts count: "+fonts_label.Count);
+                foreach (byte[] FontByteArray in fonts_label)
                 {
                     fontLength = FontByteArray.Length;
                     IntPtr ptrMeFont = Marshal.AllocCoTaskMem(fontLength);
