@@ -514,11 +514,8 @@ namespace TallaBex
             // differ.
             if (shadow && colore_bordo!=colore_sfondo)
             {
-                Pen LPen;
-                LPen = Pens.White;
-                g.DrawLine(LPen, Tbox.X, Tbox.Y + 1, Tbox.X + Tbox.Width - 1, Tbox.Y + 1);
-                LPen = Pens.Gray;
-                g.DrawLine(LPen, Tbox.X + Tbox.Width - 1, Tbox.Y + 1, Tbox.X + Tbox.Width - 1, Tbox.Y + Tbox.Height - 1);
+                g.DrawLine(Pens.White, Tbox.X, Tbox.Y + 1, Tbox.X + Tbox.Width - 1, Tbox.Y + 1);
+                g.DrawLine(Pens.Gray, Tbox.X + Tbox.Width - 1, Tbox.Y + 1, Tbox.X + Tbox.Width - 1, Tbox.Y + Tbox.Height - 1);
             }
 
             // Text starting with "~http" is treated as an image URL. The tilde is dropped, and the
@@ -718,14 +715,12 @@ namespace TallaBex
             marg_O_box = TablePosition.L / 4;    // padding testo in pixel verso l'orizzontale
             marg_V_box = TablePosition.A / 6;    // padding testo in pixel verso la verticale
 
-            float tfs = 10.0f;
-
             // calcolo dei rapporti fra le dimensioni del rettangolo tipico di qesto piattaforma e quelle utilizzate per calcolare i rapporti fra le dimensioni dei caratteri
             float L_corr = FixTestStringSize.Width / 3.0f;  // divisione per tre deriva dal calcolo "da codice C" della larghezza stringa
             // questi sono i rapporti, il valore utilizzato è il minore dei due in modo da non sbordare
-            float W_rapporto = tfs * TablePosition.L / L_corr;
+            float W_rapporto = TestFontSize * TablePosition.L / L_corr;
             float H_rapporto = FixTestStringSize.Height;
-            float H_corr = tfs * TablePosition.A / H_rapporto;
+            float H_corr = TestFontSize * TablePosition.A / H_rapporto;
             // utilizzo il fattore relativo alla riducibilità minima del text field
             fixFontSize = (W_rapporto < H_corr ? W_rapporto : H_corr) * 0.87f;
             fixFontSize *= 0.8f;
@@ -734,9 +729,9 @@ namespace TallaBex
             // For the variable font, the box margins are subtracted from the ratios themselves
             // rather than from the pixel sizes. This shrinks the result by a fixed number of
             // points.
-            W_rapporto = tfs * TablePosition.L / L_corr - marg_O_box;
+            W_rapporto = TestFontSize * TablePosition.L / L_corr - marg_O_box;
             H_rapporto = VarTestStringSize.Height;
-            H_corr = tfs * TablePosition.A / H_rapporto - marg_V_box;
+            H_corr = TestFontSize * TablePosition.A / H_rapporto - marg_V_box;
             // This checks whether 80 cells, minus the two horizontal margins, are wider than 916
             // px. Only on such wide screens is the strong variant chosen.
             if (80 * TablePosition.L - (2 * marg_O_box) > 916) {
@@ -755,9 +750,9 @@ namespace TallaBex
             }
 
             L_corr = LabelTestStringSize.Width / 3.0f;
-            W_rapporto = tfs * TablePosition.L / L_corr;
+            W_rapporto = TestFontSize * TablePosition.L / L_corr;
             H_rapporto = LabelTestStringSize.Height;
-            H_corr = tfs * TablePosition.A / H_rapporto;
+            H_corr = TestFontSize * TablePosition.A / H_rapporto;
             // The label sizes use the label font's own test measurement. The reduced size is 0.46
             // / 0.58 of the normal label size.
             labelFontSizeReduced = (W_rapporto < H_corr ? W_rapporto : H_corr) * 0.46f;
