@@ -695,12 +695,11 @@ namespace RenlaNo
 		private void ConnectTelnet(string HostName, int porta)
 		{
 			this.Focus();
-			int port = porta; /*23;*/
 			CurSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
 			CurSocket.Blocking = false;
 			IPAddress addr = System.Net.IPAddress.Parse(HostName);
-			CurSocket.BeginConnect(addr, port, new AsyncCallback(ConnectCallback), CurSocket);
+			CurSocket.BeginConnect(addr, porta, new AsyncCallback(ConnectCallback), CurSocket);
 		}
 
 		private string Visualizza_Box_Uscita(string p)
@@ -737,8 +736,6 @@ namespace RenlaNo
 
 			SSHChannel channel = conn.OpenShell(reader);
 			reader._pf = channel;
-
-			SSHConnectionInfo coninfo = conn.ConnectionInfo;
 		}
 
 		private void Window_Title(string s)
@@ -844,8 +841,7 @@ namespace RenlaNo
 				i = 0;
 				while (i < strText.Length)
 				{
-					byte TmpByte = strText[i] > 255 ? (byte)'?' : System.Convert.ToByte(strText[i]); // fuori da Latin-1: '?'
-					CurBytes[i] = TmpByte;
+					CurBytes[i] = strText[i] > 255 ? (byte)'?' : System.Convert.ToByte(strText[i]); // fuori da Latin-1: '?'
 					++i;
 				}
 
@@ -950,7 +946,6 @@ namespace RenlaNo
 			RectangleF layoutRect = new RectangleF(X, Y, 100, 100);
 			StringFormat format = new StringFormat();
 			format.SetMeasurableCharacterRanges(CurCharRange);
-			Region[] CurRegion = new Region[1];
 			RectangleF CurRect = CurGraphics.MeasureCharacterRanges(CurChar.ToString(), this.Font, layoutRect, format)[0].GetBounds(CurGraphics);
 
 			return new Point((int)(CurRect.X + TermCfg.DrawStringOffsetX), (int)(CurRect.Y + TermCfg.DrawStringOffsetY));
@@ -962,7 +957,6 @@ namespace RenlaNo
 			RectangleF layoutRectB = new RectangleF(0, 0, 100, 100);
 			StringFormat formatB = new StringFormat();
 			formatB.SetMeasurableCharacterRanges(CurCharRangeB);
-			Region[] CurRegionB = new Region[1];
 			RectangleF CurRectB = CurGraphics.MeasureCharacterRanges("A", this.Font, layoutRectB, formatB)[0].GetBounds(CurGraphics);
 			return new Point((int)(CurRectB.Width + TermCfg.CharSizeOffsetX), (int)(CurRectB.Height + TermCfg.CharSizeOffsetY));
 		}
@@ -1322,12 +1316,10 @@ namespace RenlaNo
 			{
 				for (column = 0; column < Cols; column++)
 				{
-					System.Drawing.Point TmpPoint;
 					char TmpChar = CharGrid[row][column];
 					if (TmpChar != 0)
 					{
-						TmpPoint = new Point(column * CharSize.Width, row * CharSize.Height);
-						ShowChar(CurGraphics, TmpChar, TmpPoint.Y, TmpPoint.X, AttribGrid[row][column], column, row);
+						ShowChar(CurGraphics, TmpChar, row * CharSize.Height, column * CharSize.Width, AttribGrid[row][column], column, row);
 					}
 				}
 			}
@@ -2035,7 +2027,7 @@ namespace RenlaNo
 						}
 						else
 						{
-							CharAttribs.FGColor = Color.FromArgb((int)TermCfg.rgb_dim, 0, 0);
+							CharAttribs.FGColor = Color.FromArgb(TermCfg.rgb_dim, 0, 0);
 						}
 						break;
 					case 32:
@@ -2045,7 +2037,7 @@ namespace RenlaNo
 						}
 						else
 						{
-							CharAttribs.FGColor = Color.FromArgb(0, (int)TermCfg.rgb_dim, 0);
+							CharAttribs.FGColor = Color.FromArgb(0, TermCfg.rgb_dim, 0);
 						}
 						break;
 					case 33:
@@ -2055,7 +2047,7 @@ namespace RenlaNo
 						}
 						else
 						{
-							CharAttribs.FGColor = Color.FromArgb((int)TermCfg.rgb_dim, (int)TermCfg.rgb_dim, 0);
+							CharAttribs.FGColor = Color.FromArgb(TermCfg.rgb_dim, TermCfg.rgb_dim, 0);
 						}
 						break;
 					case 34:
@@ -2065,7 +2057,7 @@ namespace RenlaNo
 						}
 						else
 						{
-							CharAttribs.FGColor = Color.FromArgb(0, 0, (int)TermCfg.rgb_dim);
+							CharAttribs.FGColor = Color.FromArgb(0, 0, TermCfg.rgb_dim);
 						}
 						break;
 					case 35:
@@ -2075,7 +2067,7 @@ namespace RenlaNo
 						}
 						else
 						{
-							CharAttribs.FGColor = Color.FromArgb((int)TermCfg.rgb_dim, 0, (int)TermCfg.rgb_dim);
+							CharAttribs.FGColor = Color.FromArgb(TermCfg.rgb_dim, 0, TermCfg.rgb_dim);
 						}
 						break;
 					case 36:
@@ -2085,7 +2077,7 @@ namespace RenlaNo
 						}
 						else
 						{
-							CharAttribs.FGColor = Color.FromArgb(0, (int)TermCfg.rgb_dim, (int)TermCfg.rgb_dim);
+							CharAttribs.FGColor = Color.FromArgb(0, TermCfg.rgb_dim, TermCfg.rgb_dim);
 						}
 						break;
 					case 37:
@@ -2102,22 +2094,22 @@ namespace RenlaNo
 						CharAttribs.BGColor = Color.Black;
 						break;
 					case 41:
-						CharAttribs.BGColor = Color.FromArgb((int)TermCfg.rgb_dim, 0, 0);
+						CharAttribs.BGColor = Color.FromArgb(TermCfg.rgb_dim, 0, 0);
 						break;
 					case 42:
-						CharAttribs.BGColor = Color.FromArgb(0, (int)TermCfg.rgb_dim, 0);
+						CharAttribs.BGColor = Color.FromArgb(0, TermCfg.rgb_dim, 0);
 						break;
 					case 43:
-						CharAttribs.BGColor = Color.FromArgb((int)TermCfg.rgb_dim, (int)TermCfg.rgb_dim, 0);
+						CharAttribs.BGColor = Color.FromArgb(TermCfg.rgb_dim, TermCfg.rgb_dim, 0);
 						break;
 					case 44:
-						CharAttribs.BGColor = Color.FromArgb(0, 0, (int)TermCfg.rgb_dim);
+						CharAttribs.BGColor = Color.FromArgb(0, 0, TermCfg.rgb_dim);
 						break;
 					case 45:
-						CharAttribs.BGColor = Color.FromArgb((int)TermCfg.rgb_dim, 0, (int)TermCfg.rgb_dim);
+						CharAttribs.BGColor = Color.FromArgb(TermCfg.rgb_dim, 0, TermCfg.rgb_dim);
 						break;
 					case 46:
-						CharAttribs.BGColor = Color.FromArgb(0, (int)TermCfg.rgb_dim, (int)TermCfg.rgb_dim);
+						CharAttribs.BGColor = Color.FromArgb(0, TermCfg.rgb_dim, TermCfg.rgb_dim);
 						break;
 					case 47:
 						CharAttribs.BGColor = Color.White;
@@ -2137,25 +2129,25 @@ namespace RenlaNo
 					CharAttribs.FGColor = Color.FromArgb(0, 0, 0);
 					break;
 				case 31:
-					CharAttribs.FGColor = Color.FromArgb((int)TermCfg.rgb_dim, 0, 0);
+					CharAttribs.FGColor = Color.FromArgb(TermCfg.rgb_dim, 0, 0);
 					break;
 				case 32:
-					CharAttribs.FGColor = Color.FromArgb(0, (int)TermCfg.rgb_dim, 0);
+					CharAttribs.FGColor = Color.FromArgb(0, TermCfg.rgb_dim, 0);
 					break;
 				case 33:
-					CharAttribs.FGColor = Color.FromArgb((int)TermCfg.rgb_dim, (int)TermCfg.rgb_dim, 0);
+					CharAttribs.FGColor = Color.FromArgb(TermCfg.rgb_dim, TermCfg.rgb_dim, 0);
 					break;
 				case 34:
-					CharAttribs.FGColor = Color.FromArgb(0, 0, (int)TermCfg.rgb_dim);
+					CharAttribs.FGColor = Color.FromArgb(0, 0, TermCfg.rgb_dim);
 					break;
 				case 35:
-					CharAttribs.FGColor = Color.FromArgb((int)TermCfg.rgb_dim, 0, (int)TermCfg.rgb_dim);
+					CharAttribs.FGColor = Color.FromArgb(TermCfg.rgb_dim, 0, TermCfg.rgb_dim);
 					break;
 				case 36:
-					CharAttribs.FGColor = Color.FromArgb(0, (int)TermCfg.rgb_dim, (int)TermCfg.rgb_dim);
+					CharAttribs.FGColor = Color.FromArgb(0, TermCfg.rgb_dim, TermCfg.rgb_dim);
 					break;
 				case 37:
-					CharAttribs.FGColor = Color.FromArgb((int)TermCfg.rgb_dim, (int)TermCfg.rgb_dim, (int)TermCfg.rgb_dim);
+					CharAttribs.FGColor = Color.FromArgb(TermCfg.rgb_dim, TermCfg.rgb_dim, TermCfg.rgb_dim);
 					break;
 				default:
 					return;
@@ -2274,12 +2266,9 @@ namespace RenlaNo
 			Keyboard.AltIsDown = false;
 			Keyboard.CtrlIsDown = false;
 			Keyboard.ShiftIsDown = false;
-			string[] pars;
-			string PsText;
-			pars = ZentefenSeq.Split('&');
-			PsText = pars[0];
+			string[] pars = ZentefenSeq.Split('&');
 
-			switch (PsText)
+			switch (pars[0])
 			{
 				case "BELL":
 					if (Mono.IsRunningOnMono())
@@ -3549,7 +3538,6 @@ namespace RenlaNo
 
 				public string Find(UInt16 ScanCode, bool ExtendFlag, string Modifier, uint ModeFlags, UInt16 KeyValue)
 				{
-					string Result = "";
 					if (Mono.IsRunningOnMac())
 					{
 						if (ScanCode == (UInt16)Keys.ShiftKey || ScanCode == 127)
@@ -3567,12 +3555,11 @@ namespace RenlaNo
 						{
 							if (Curinfo.Flag == uc_Mode.Any || ((Curinfo.Flag & ModeFlags) == Curinfo.Flag && Curinfo.FlagValue == 1) || ((Curinfo.Flag & ModeFlags) == 0 && Curinfo.FlagValue == 0))
 							{
-								Result = Curinfo.OutString;
-								return Result;
+								return Curinfo.OutString;
 							}
 						}
 					}
-					return Result;
+					return "";
 				}
 
 				private class uc_KeyInfo
@@ -3650,11 +3637,9 @@ namespace RenlaNo
 				Actions NextAction = Actions.None;
 				Actions NextStateAction = Actions.None;
 				Actions EntryAction = Actions.None;
-				string InStr = InString;
-				for (int i = 0; i < InStr.Length; i++)
+				for (int i = 0; i < InString.Length; i++)
 				{
-					char NextChar = InStr[i];
-					CurChar = NextChar;
+					CurChar = InString[i];
 					CharEvents.GetStateEventAction(State, CurChar, ref NextState, ref NextAction);
 					if (NextState != States.None && NextState != State)
 					{
@@ -3998,11 +3983,9 @@ namespace RenlaNo
 				NvtActions NextAction = NvtActions.None;
 				NvtActions NextStateAction = NvtActions.None;
 				NvtActions EntryAction = NvtActions.None;
-				string InStr = InString;
-				for (int i = 0; i < InStr.Length; i++)
+				for (int i = 0; i < InString.Length; i++)
 				{
-					char NextChar = InStr[i];
-					CurChar = NextChar;
+					CurChar = InString[i];
 					CharEvents.GetStateEventAction(State, CurChar, ref NextState, ref NextAction);
 					if (NextState != States.None && NextState != State)
 					{

@@ -39,16 +39,10 @@ namespace Routrek.SSHC
         void OnData(byte[] data, int offset, int length);
     }
 
-    public class SSHConnectionInfo
-    {
-    }
-
     public class SSHConnection
     {
         private SshClient client;
         private SSHConnectionParameter param;
-
-        public SSHConnectionInfo ConnectionInfo = new SSHConnectionInfo();
 
         // accede con nome utente e password all'host e alla porta del socket ricevuto
         public static SSHConnection Connect(SSHConnectionParameter param, ISSHConnectionEventReceiver receiver, Socket s)
