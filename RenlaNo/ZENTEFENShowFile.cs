@@ -486,11 +486,9 @@ namespace RenlaNo
 
       // Point the PrintDialog at the PrintDocument object.
       printDialog1.Document = ThePrintDocument;
-      string Messaggio ="";
-      Messaggio += textBox.Text;
       // A fresh reader for each print job, so printing starts at the first line. PrintPage keeps
       // reading from it across pages.
-      myReader = new StringReader(Messaggio);
+      myReader = new StringReader(textBox.Text);
       // Get confirmation from a user and print.
       if(printDialog1.ShowDialog()==DialogResult.OK) 
       {
@@ -618,7 +616,7 @@ namespace RenlaNo
           SendKeys.Send("{PGDN}");
         }
       }
-      else if (e.KeyValue == 191 || e.KeyValue == 111)
+      else if (e.KeyCode == Keys.OemQuestion || e.KeyCode == Keys.Divide)
       {
         this.txtCerca.Focus();
         this.txtCerca.BackColor = Color.Green;
