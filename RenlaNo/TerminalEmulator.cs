@@ -1140,7 +1140,7 @@ namespace RenlaNo
 		{
 			if (NvtParser.stato_login == 1)
 			{
-				if (TermCfg.ConnectionType == 0)
+				if (TermCfg.ConnectionType == (int)ConnectionTypes.Telnet)
 				{
 					ShowChar_check_login_sleep();
 				}
@@ -2766,7 +2766,7 @@ namespace RenlaNo
 						{"q|Password=", v => TermCfg.Password = v},
 
 						{"c|protocollo=",v => {if (v == "ssh" || v == "SSH"){
-							TermCfg.ConnectionType = 2 /*SSH2*/;
+							TermCfg.ConnectionType = (int)ConnectionTypes.SSH2;
 						}
 						}}
 					};
@@ -2858,7 +2858,7 @@ namespace RenlaNo
 			Logger.Log("Connesso");
 
 			this.WindowState = TermCfg.ws;
-			if (TermCfg.ConnectionType == 0) /*TELNET*/
+			if (TermCfg.ConnectionType == (int)ConnectionTypes.Telnet)
 			{
 				timer_login = new System.Timers.Timer();
 				timer_login.Interval = 25000.0;

@@ -37,7 +37,7 @@ namespace RenlaNo
 			numPorta.Value = cfg.Port;
 			txtUtente.Text = cfg.Username;
 			txtPassword.Text = cfg.Password;
-			cmbProtocollo.SelectedIndex = cfg.ConnectionType == 2 ? 1 : 0;
+			cmbProtocollo.SelectedIndex = cfg.ConnectionType == (int)TerminalEmulator.ConnectionTypes.SSH2 ? 1 : 0;
 		}
 
 		public ZENTEFENConfigura(Config cfg, TerminalEmulator te) : this(cfg, false, te)
@@ -50,7 +50,7 @@ namespace RenlaNo
 			cfg.Port = (int)numPorta.Value;
 			cfg.Username = txtUtente.Text.Trim();
 			cfg.Password = txtPassword.Text;
-			cfg.ConnectionType = cmbProtocollo.SelectedIndex == 1 ? 2 /*SSH2*/ : 0 /*TELNET*/;
+			cfg.ConnectionType = cmbProtocollo.SelectedIndex == 1 ? (int)TerminalEmulator.ConnectionTypes.SSH2 : (int)TerminalEmulator.ConnectionTypes.Telnet;
 			cfg.Save();
 			DialogResult = DialogResult.OK;
 			Close();
