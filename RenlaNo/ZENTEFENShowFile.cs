@@ -570,10 +570,10 @@ namespace RenlaNo
     private void btnZoomA_Click(object sender, EventArgs e)
     {
       textBox.Font = new System.Drawing.Font(textBox.Font.FontFamily, textBox.Font.Size * 1.1f);
-      // count is the number of zoom-out steps taken. Zoom in is allowed only while count is above
+      // passi_zoom is the number of zoom-out steps taken. Zoom in is allowed only while it is above
       // zero. A 0.9 step followed by a 1.1 step gives 0.99 of the original size.
-      count--;
-      if (count == 0)
+      passi_zoom--;
+      if (passi_zoom == 0)
       {
         btnZoomA.Enabled = false;
       }
@@ -586,9 +586,9 @@ namespace RenlaNo
     private void btnZoomI_Click(object sender, EventArgs e)
     {
       this.textBox.Font = new System.Drawing.Font(this.textBox.Font.FontFamily, this.textBox.Font.Size * 0.9f);
-      count++;
+      passi_zoom++;
       // Stops zooming out after 8 steps.
-      if (count > 7)
+      if (passi_zoom > 7)
       {
         btnZoomI.Enabled = false;
       }
@@ -663,7 +663,7 @@ namespace RenlaNo
     private int cur_pos=0;
     private bool forza_uscita = false;
     private StringReader myReader;
-    private int count;
+    private int passi_zoom;
     private TerminalEmulator te;
     protected Label lblAlert;
     private Button btnZoomI;
